@@ -1,0 +1,11 @@
+using System;
+
+namespace JALSALIA.Workflow
+{
+    /// <summary>
+    /// 流程运行事件参数
+    /// </summary>
+    public class RuntimeEventArgs : EventArgs
+    {
+    }
+}
