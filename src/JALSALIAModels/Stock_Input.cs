@@ -5,10 +5,7 @@ using System.Data;
 
 using JALSALIA;
 using JALSALIA.Comm;
-using JALSALIA.Sys;
-using JALSALIA.MeterialManage.Mana;
 using JALSALIA.MeterialManage.Base;
-using JALSALIA.Calendar;
 
 namespace JALSALIA.MeterialManage
 {

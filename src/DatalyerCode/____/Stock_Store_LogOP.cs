@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Comm;
+using JALSALIA.Comm;
 
 namespace JALSALIA.MeterialManage
 {
@@ -265,13 +265,13 @@ namespace JALSALIA.MeterialManage
 				}
 				else
 				{
-					orderby=" Order by StoreID  ";
+					orderby=" Order by StoreLogID  ";
 				}
 
 			}
 			else
 			{
-				orderby=" Order by StoreID  ";
+				orderby=" Order by StoreLogID  ";
 			}
 
 			string sqlstr="";
@@ -437,7 +437,7 @@ namespace JALSALIA.MeterialManage
 
         public static Stock_Store_Log OpenOne(decimal KeyID)
 		{
-			string spName="SelectOne_Stock_Store";
+			string spName="SelectOne_Stock_Store_Log";
 			DataSet ds;
          
 			SqlParameter[] spParams = new SqlParameter[1];

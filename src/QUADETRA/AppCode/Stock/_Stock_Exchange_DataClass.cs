@@ -3,12 +3,11 @@ using System.Data;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
-using JALSALIA.MeterialManage.Comm;
+using JALSALIA.Comm;
 using System.Data.SqlClient;
 using JALSALIA.MeterialManage.Base;
 using System.Linq;
 using System.Web.Script.Serialization;
-using JALSALIA.MeterialManage.Stock;
 using Newtonsoft.Json;
 
 namespace JALSALIA.MeterialManage
@@ -491,6 +490,7 @@ namespace JALSALIA.MeterialManage
                             instore.IsLeasehold = 0;
                             instore.StockNum = item.RealNum;
                             instore.StockPrice = item.OutPrice;
+                            instore.StockMoney = instore.StockNum * instore.StockPrice;
                             instore.StockDepotID = item.InputStockID;
                             item.InputPrice = item.OutPrice;
                             Stock_Store_Log StoreLog = new Stock_Store_Log();
