@@ -57,8 +57,8 @@ CREATE TABLE Stock_Manager (
 
 DROP TABLE IF EXISTS Stock_ProjectDepot;
 CREATE TABLE Stock_ProjectDepot (
-  ProjectID INT NOT,
-  LogincDepotID INT NOT,
+  ProjectID INT NOT NULL,
+  LogincDepotID INT NOT NULL,
   PRIMARY KEY (ProjectID, LogincDepotID)
 );
 
