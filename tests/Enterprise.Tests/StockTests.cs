@@ -24,6 +24,7 @@ namespace Enterprise.Tests
             int id = NewId();
             Sql("insert into Stock_PhysicsDepot (PDID, Name) values (" + id + ", '物理库" + id + "')");
             Sql("insert into Stock_Manager (ManagerID, Name) values (" + id + ", '管理员" + id + "')");
+            Sql("insert into Stock_Provider (ProviderID, Code, Name) values (" + id + ", 'P" + id + "', '供应商" + id + "')");
             Sql("insert into Stock_LogicDepot (LogicDepotID, Name, PDID, MasterManagerID) values (" + id + ", '仓库" + id + "', " + id + ", " + id + ")");
             return id;
         }
@@ -50,7 +51,7 @@ namespace Enterprise.Tests
         /// <summary>入库单：明细为 物资, 数量, 单价 …</summary>
         static Stock_Input Receipt(int depot, int mode, params decimal[] lines)
         {
-            Stock_Input bill = new Stock_Input { InputDate = DateTime.Now, LogicDepotID = depot, InputMode = mode, MemberID = depot };
+            Stock_Input bill = new Stock_Input { InputDate = DateTime.Now, LogicDepotID = depot, InputMode = mode, MemberID = depot, ProviderID = depot };
             Stock_InputOP.Add(bill);
             bill.Code = Code.InputCode((int)bill.GetSn());
             Stock_InputOP.Edit(bill);
@@ -90,10 +91,10 @@ namespace Enterprise.Tests
             AssertStock(d, a, 20, 3, 60);
             AssertStock(d, b, 5, 3, 15);
             Stock_Input saved = Stock_InputOP.OpenOne(bill.InputID);
-            Assert.Equal(new object[] { 1, 55m, "仓库" + d, "物理库" + d, "管理员" + d }, new object[] { saved.State, saved.InputMoney, saved.R_LogicDepotName, saved.R_PhyDepotName, saved.R_ManagerName });
+            Assert.Equal(new object[] { 1, 55m, "仓库" + d, "物理库" + d, "管理员" + d, "供应商" + d }, new object[] { saved.State, saved.InputMoney, saved.R_LogicDepotName, saved.R_PhyDepotName, saved.R_ManagerName, saved.R_ProviderName });
             Stock_InputDetail[] items = new Stock_InputDetailOP().GetData(" InputID=" + bill.InputID + " order by ItemID").ToArray();
             Assert.Equal(new object[] { (decimal)d, "仓库" + d, "品牌" + a, 1, bill.InputDate.Date }, new object[] { items[0].R_LogicDepotID, items[0].R_LogincDepotName, items[0].R_BreedName, items[0].R_IsTurnOverMeterial, items[0].InputDate.Date });
-            Assert.Single(new Stock_InputDetailOP().GetData(" r_meterialcode='M" + a + "' and r_logicdepotid=" + d));
+            Assert.Single(new Stock_InputDetailOP().GetData(" r_meterialcode='M" + a + "' and r_logicdepotid=" + d + " and r_providerid=" + d));
 
             Stock_Store_Log la = Log("Input-" + bill.InputID + "-" + items[0].ItemID), lb = Log("Input-" + bill.InputID + "-" + items[1].ItemID);
             Assert.Equal(new[] { 2m, 10, 20, 3, 20, 60, 0, 0, 0, 3, 5, 15 }, new[] { la.OriginalStockPrice, la.OriginalStockNum, la.OriginalStockMoney, la.StockPrice, la.StockNum, la.StockMoney, lb.OriginalStockPrice, lb.OriginalStockNum, lb.OriginalStockMoney, lb.StockPrice, lb.StockNum, lb.StockMoney });
