@@ -1,0 +1,19 @@
+-- 项目日志 (ZENRERIX.CJ_Log, CJ_LogOP)
+DROP TABLE IF EXISTS CJ_Log;
+CREATE TABLE CJ_Log (
+  ID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  Type VARCHAR(50) NULL,
+  OwnerName VARCHAR(100) NULL,
+  ActionInfo TEXT NULL,
+  Date DATETIME(3) NULL,
+  OwnerID CHAR(36) NULL
+);
+DROP PROCEDURE IF EXISTS Insert_CJ_Log;
+DELIMITER //
+-- 插入项目日志, 返回新的ID
+CREATE PROCEDURE Insert_CJ_Log(IN Type VARCHAR(50), IN OwnerName VARCHAR(100), IN ActionInfo TEXT, IN Date DATETIME(3), IN OwnerID CHAR(36))
+BEGIN
+  INSERT INTO CJ_Log (Type, OwnerName, ActionInfo, Date, OwnerID) VALUES (Type, OwnerName, ActionInfo, Date, OwnerID);
+  SELECT LAST_INSERT_ID() AS ID;
+END //
+DELIMITER ;
