@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Web;
 using JALSALIA.Comm;
@@ -17,14 +16,6 @@ namespace Enterprise.Tests
     {
         static int seq = new Random().Next(1000000, 2000000000);
         static int NewId() { return Interlocked.Increment(ref seq); }
-        // Mono's System.Web swaps ConfigurationManager to its web configuration at the first HttpRequest: mark that done, so App.config serves.
-        static StockReportTests()
-        {
-            Type manager = typeof(System.Web.Configuration.WebConfigurationManager);
-            object config = manager.Assembly.GetType("System.Web.Configuration.Web20DefaultConfig").GetMethod("GetInstance").Invoke(null, null);
-            manager.GetField("config", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, config);
-        }
-
         static readonly DateTime Day1 = new DateTime(2021, 3, 1), Day2 = Day1.AddDays(1), Today = DateTime.Today, R = Today.AddMonths(-3), I = Today.AddMonths(-2);
         string code = "T" + NewId();
         int d1, d2, project = NewId(), a, b;
@@ -47,7 +38,7 @@ namespace Enterprise.Tests
             return bill;
         }
 
-        static void Page(StringWriter response) { HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(response)); }
+        static void Page(StringWriter response) { TestDb.Session(response); }
 
         static void AssertCells(string script, params string[] cells)
         {
