@@ -15,7 +15,6 @@ namespace JALSALIA.Workflow
     {
         private Guid _Id;
         private Guid _UserId;
-        private Guid _ConsignUserId;
         private DateTime _BeginTime;
         private DateTime _EndTime;
 
@@ -34,34 +33,14 @@ namespace JALSALIA.Workflow
             get { return _UserId; }
         }
 
-        [Column(Storage = "_ConsignUserId")]
-        internal Guid ConsignUserId
-        {
-            get { return _ConsignUserId; }
-        }
-
-        /// <summary>
-        /// 受托人
-        /// </summary>
-        public SimpleMemberInfo ConsignUser
-        {
-            get { return new SimpleMemberInfo(_ConsignUserId); }
-        }
-
-        /// <summary>
-        /// 开始时间
-        /// </summary>
         [Column(Storage = "_BeginTime")]
-        public DateTime BeginTime
+        internal DateTime BeginTime
         {
             get { return _BeginTime; }
         }
 
-        /// <summary>
-        /// 结束时间
-        /// </summary>
         [Column(Storage = "_EndTime")]
-        public DateTime EndTime
+        internal DateTime EndTime
         {
             get { return _EndTime; }
         }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using JALSALIA.Common;
 using JALSALIA.Common.HierarchyModel;
+using JALSALIA.Members;
 
 namespace JALSALIA.Workflow
 {
@@ -27,6 +29,42 @@ namespace JALSALIA.Workflow
         public List<SimpleMemberInfo> Handlers
         {
             get { return _Handlers; }
+        }
+
+        /// <summary>
+        /// 按处理人类型从组织中找出的处理人
+        /// </summary>
+        /// <param name="thisTask">当前任务</param>
+        /// <param name="thisUser">发送人</param>
+        /// <param name="e">运行事件参数（可为 null）</param>
+        /// <returns>领导类型为发送人所在单位、上级单位或下级单位的领导；角色、单位职务类型为担任步骤所定角色、岗位的人员；其他类型为空</returns>
+        public IEnumerable<SimpleMemberInfo> GetDisposeUsers(Task thisTask, SimpleMemberInfo thisUser, RuntimeEventArgs e)
+        {
+            List<Personnel> users = new List<Personnel>();
+            switch (Transactor)
+            {
+                case TransactorType.AndManager:
+                case TransactorType.OrManager:
+                    users.AddRange(Organization.GetManagers(thisUser.Id));
+                    break;
+                case TransactorType.SuperManager:
+                    users.AddRange(Organization.GetSuperManagers(thisUser.Id));
+                    break;
+                case TransactorType.LowerManager:
+                    users.AddRange(Organization.GetLowerManagers(thisUser.Id));
+                    break;
+                case TransactorType.AndRole:
+                case TransactorType.OrRole:
+                    foreach (SimpleMemberInfo role in _Handlers)
+                        users.AddRange(Organization.GetRolePersonnels(role.Id));
+                    break;
+                case TransactorType.AndUnitDuty:
+                case TransactorType.OrUnitDuty:
+                    foreach (MemberCommon station in Instance.GetMember(_Handlers.Select(p => p.Id).ToArray()))
+                        users.AddRange(station.GetAllChildPersonnels());
+                    break;
+            }
+            return users.Select(p => p.ID).Distinct().Select(id => new SimpleMemberInfo(id)).ToList();
         }
     }
 }

@@ -31,7 +31,7 @@ namespace JALSALIA.Workflow
         AndRole,
         OrRole,
         /// <summary>
-        /// 担任步骤所定单位职务的人员
+        /// 担任步骤所定单位职务（岗位）的人员
         /// </summary>
         AndUnitDuty,
         OrUnitDuty,
