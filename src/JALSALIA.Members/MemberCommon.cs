@@ -47,9 +47,16 @@ namespace JALSALIA.Members
         /// <param name="stationWhere">岗位条件</param>
         protected static Personnel[] GetPersonnelsOfStations(string stationWhere)
         {
-            DataView dv = DBCommon.Instance.GetResultViewBySql("select distinct a.f1, a.f2 from t5 a, t7 b, t6 c where a.f1=b.f2 and b.f1=c.f2 and " + stationWhere);
+            return GetPersonnels("select distinct a.f1, a.f2 from t5 a, t7 b, t6 c where a.f1=b.f2 and b.f1=c.f2 and " + stationWhere);
+        }
+
+        /// <summary>
+        /// 按查询语句(列 f1 标识, f2 姓名)获取人员
+        /// </summary>
+        internal static Personnel[] GetPersonnels(string sql)
+        {
             List<Personnel> list = new List<Personnel>();
-            foreach (DataRowView drv in dv)
+            foreach (DataRowView drv in DBCommon.Instance.GetResultViewBySql(sql))
             {
                 list.Add(new Personnel((Guid)drv["f1"], drv["f2"].ToString()));
             }

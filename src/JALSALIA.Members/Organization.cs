@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
-using JALSALIA.Extensions;
 
 namespace JALSALIA.Members
 {
@@ -51,7 +48,7 @@ namespace JALSALIA.Members
         /// <param name="roleId">角色标识</param>
         public static Personnel[] GetRolePersonnels(Guid roleId)
         {
-            return GetPersonnels("select distinct a.f1, a.f2 from t5 a, Basic_RolePersonnel r where a.f1=r.PersonnelID and r.RoleID='" + roleId + "'");
+            return MemberCommon.GetPersonnels("select distinct a.f1, a.f2 from t5 a, Basic_RolePersonnel r where a.f1=r.PersonnelID and r.RoleID='" + roleId + "'");
         }
 
         /// <summary>
@@ -60,17 +57,7 @@ namespace JALSALIA.Members
         /// <param name="unitSql">查询单位标识的语句</param>
         private static Personnel[] GetManagersOfUnits(string unitSql)
         {
-            return GetPersonnels("select distinct a.f1, a.f2 from t5 a, t7 b, t6 c, Basic_ManagerStation m where a.f1=b.f2 and b.f1=c.f2 and c.f2=m.StationID and right(c.f1, 36) in (" + unitSql + ")");
-        }
-
-        private static Personnel[] GetPersonnels(string sql)
-        {
-            List<Personnel> list = new List<Personnel>();
-            foreach (DataRowView drv in DBCommon.Instance.GetResultViewBySql(sql))
-            {
-                list.Add(new Personnel((Guid)drv["f1"], drv["f2"].ToString()));
-            }
-            return list.ToArray();
+            return MemberCommon.GetPersonnels("select distinct a.f1, a.f2 from t5 a, t7 b, t6 c, Basic_ManagerStation m where a.f1=b.f2 and b.f1=c.f2 and c.f2=m.StationID and right(c.f1, 36) in (" + unitSql + ")");
         }
     }
 }
