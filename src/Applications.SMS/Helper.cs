@@ -1,7 +1,6 @@
 using System;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
+using JALSALIA.Extensions;
 
 namespace Applications.SMS
 {
@@ -17,13 +16,8 @@ namespace Applications.SMS
         /// <returns>无此人时为空串</returns>
         public static string GetTelByMemID(Guid memId)
         {
-            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAConnectionString"].ConnectionString))
-            {
-                SqlCommand cmd = new SqlCommand("select f3 from t5 where f1 = @ID", conn);
-                cmd.Parameters.Add("@ID", SqlDbType.UniqueIdentifier).Value = memId;
-                conn.Open();
-                return Convert.ToString(cmd.ExecuteScalar());
-            }
+            DataView dv = DBCommon.Instance.GetResultViewBySql("select f3 from t5 where f1='" + memId + "'");
+            return dv.Count > 0 ? dv[0][0].ToString() : string.Empty;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
+using Microsoft.ApplicationBlocks.Data;
 
 namespace Applications.SMS
 {
@@ -10,6 +11,11 @@ namespace Applications.SMS
     /// </summary>
     public static class Send
     {
+        private static string ConnectionString
+        {
+            get { return ConfigurationManager.ConnectionStrings["JALSALIAConnectionString"].ConnectionString; }
+        }
+
         /// <summary>
         /// 把一条短信放入发件箱
         /// </summary>
@@ -21,19 +27,10 @@ namespace Applications.SMS
         /// <param name="code">业务代码（撤回时用）</param>
         public static void Append(Guid sendId, Guid recvId, string tel, string msg, DateTime t, string code)
         {
-            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAConnectionString"].ConnectionString))
-            {
-                SqlCommand cmd = new SqlCommand("insert into SMS_Send (ID, SendID, RecvID, Tel, Msg, SendTime, Code, IsSent) values (@ID, @SendID, @RecvID, @Tel, @Msg, @SendTime, @Code, 0)", conn);
-                cmd.Parameters.Add("@ID", SqlDbType.UniqueIdentifier).Value = Guid.NewGuid();
-                cmd.Parameters.Add("@SendID", SqlDbType.UniqueIdentifier).Value = sendId;
-                cmd.Parameters.Add("@RecvID", SqlDbType.UniqueIdentifier).Value = recvId;
-                cmd.Parameters.Add("@Tel", SqlDbType.NVarChar, 50).Value = tel;
-                cmd.Parameters.Add("@Msg", SqlDbType.NVarChar, 500).Value = msg;
-                cmd.Parameters.Add("@SendTime", SqlDbType.DateTime).Value = t;
-                cmd.Parameters.Add("@Code", SqlDbType.NVarChar, 100).Value = code;
-                conn.Open();
-                cmd.ExecuteNonQuery();
-            }
+            SqlHelper.ExecuteDataset(ConnectionString, CommandType.Text,
+                "insert into SMS_Send (ID, SendID, RecvID, Tel, Msg, SendTime, Code, IsSent) values (@ID, @SendID, @RecvID, @Tel, @Msg, @SendTime, @Code, 0)",
+                new SqlParameter("@ID", Guid.NewGuid()), new SqlParameter("@SendID", sendId), new SqlParameter("@RecvID", recvId),
+                new SqlParameter("@Tel", tel), new SqlParameter("@Msg", msg), new SqlParameter("@SendTime", t), new SqlParameter("@Code", code));
         }
 
         /// <summary>
@@ -42,13 +39,7 @@ namespace Applications.SMS
         /// <param name="code">业务代码</param>
         public static void Remove(string code)
         {
-            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAConnectionString"].ConnectionString))
-            {
-                SqlCommand cmd = new SqlCommand("delete from SMS_Send where Code = @Code and IsSent = 0", conn);
-                cmd.Parameters.Add("@Code", SqlDbType.NVarChar, 100).Value = code;
-                conn.Open();
-                cmd.ExecuteNonQuery();
-            }
+            SqlHelper.ExecuteDataset(ConnectionString, CommandType.Text, "delete from SMS_Send where Code = @Code and IsSent = 0", new SqlParameter("@Code", code));
         }
     }
 }

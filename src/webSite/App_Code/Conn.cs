@@ -1,6 +1,4 @@
-using System;
-using System.Configuration;
-using System.Data.SqlClient;
+using JALSALIA.Comm;
 
 /// <summary>
 /// Conn 应用数据库(JALSALIAApplicationConnectionString)的操作
@@ -14,11 +12,6 @@ public static class Conn
     /// <returns>返回受影响的行数</returns>
     public static int ExecuteSql(string sql)
     {
-        using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
-        using (SqlCommand cmd = new SqlCommand(sql, conn))
-        {
-            conn.Open();
-            return cmd.ExecuteNonQuery();
-        }
+        return DBHelper.ExecCommand(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), sql);
     }
 }
