@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Applications.TimeCard;
 using Xunit;
@@ -9,14 +7,7 @@ namespace Enterprise.Tests
 {
     public class TimeCardTests
     {
-        static void Exec(string sql)
-        {
-            using (var cn = new SqlConnection(ConfigurationManager.ConnectionStrings["JALSALIAApplicationConnectionString"].ConnectionString))
-            {
-                cn.Open();
-                new SqlCommand(sql, cn).ExecuteNonQuery();
-            }
-        }
+        static void Exec(string sql) { TestDb.Exec(TestDb.App, sql); }
 
         // 新日历（周一至周五 09:00-18:00，可无时段）及其例外日期，映射给新用户
         static Guid UserWithCalendar(bool cycles, params string[] days)
