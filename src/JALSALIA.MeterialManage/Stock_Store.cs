@@ -76,9 +76,9 @@ namespace JALSALIA.MeterialManage
                 new SqlParameter("@StoreID", tmp.StoreID),
                 new SqlParameter("@StockDepotID", tmp.StockDepotID),
                 new SqlParameter("@MeterialID", tmp.MeterialID),
-                new SqlParameter("@StockNum", tmp.StockNum),
-                new SqlParameter("@StockPrice", tmp.StockPrice),
-                new SqlParameter("@StockMoney", tmp.StockMoney),
+                new SqlParameter("@StockNum", SqlDbType.Decimal) { Precision = 18, Scale = 4, Value = tmp.StockNum },
+                new SqlParameter("@StockPrice", SqlDbType.Decimal) { Precision = 18, Scale = 4, Value = tmp.StockPrice },
+                new SqlParameter("@StockMoney", SqlDbType.Decimal) { Precision = 18, Scale = 4, Value = tmp.StockMoney },
                 new SqlParameter("@IsLeasehold", tmp.IsLeasehold),
                 new SqlParameter("@R_IsTurnOverMeterial", tmp.R_IsTurnOverMeterial)
             };

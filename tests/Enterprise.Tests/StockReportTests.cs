@@ -160,8 +160,10 @@ namespace Enterprise.Tests
         public void T1_BalanceAtTheEndDate_ProjectAndStockFilters_AndNoData()
         {
             StatData();
+            Receipt(d1, 0, R, a, 0, 8, 7).ExecRK();   // 领用后 6@2 再入 8@7，均价 68/14 除不尽：库存与日志金额须一致
             T1 t = new T1 { BeginDate = R, EndDate = R.AddDays(5), MeterialTypeCode = code, BeginRow = 1, IsHaveMeterial = true };
-            AssertCells(t.Bind(), "3,6=10.0000", "3,9=", "4,6=5.0000", "4,12=");
+            AssertCells(t.Bind(), "3,6=18.0000", "3,9=", "4,6=5.0000", "4,12=");
+            Assert.Empty(t.Table.Rows);
 
             t.EndDate = Today;
             t.ProjectID = project.ToString();
