@@ -264,7 +264,9 @@ END //
 
 DROP PROCEDURE IF EXISTS Update_Stock_Store //
 CREATE PROCEDURE Update_Stock_Store(StoreID INT, StockDepotID INT, MeterialID INT, StockNum DECIMAL(18,4), StockPrice DECIMAL(18,4), StockMoney DECIMAL(18,4), IsLeasehold INT, R_IsTurnOverMeterial INT)
-BEGIN
+proc: BEGIN
+  -- 负数库存直接返回，不更新
+  IF StockNum < 0 THEN LEAVE proc; END IF;
   UPDATE Stock_Store t SET t.StockDepotID = StockDepotID, t.MeterialID = MeterialID, t.StockNum = StockNum, t.StockPrice = StockPrice, t.StockMoney = StockMoney, t.IsLeasehold = IsLeasehold, t.R_IsTurnOverMeterial = R_IsTurnOverMeterial
   WHERE t.StoreID = StoreID;
 END //

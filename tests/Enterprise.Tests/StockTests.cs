@@ -183,7 +183,7 @@ namespace Enterprise.Tests
             string ret = bill.ExecExchangeOut();
             Assert.Contains(Stock_Exchange.CkInfo.库存物资已调拨出库但库存数量不足.ToString(), ret);
             Assert.Contains(Stock_Exchange.CkInfo.库存中没有需要调拨出库的物资 + "【物资" + none + "】", ret);
-            AssertStock(o, a, -2, 2, -4);
+            AssertStock(o, a, 3, 2, 6);
             Assert.Equal(0m, new Stock_ExchageDetailOP().GetData(" ExchangeID=" + bill.ExchangID + " and MeterialID=" + none).Single().RealNum);
         }
 
