@@ -6,9 +6,9 @@ CREATE TABLE t10 (
   f5 VARCHAR(100) NOT NULL
 );
 INSERT INTO t10 (f1, f5) VALUES
-  ('6a1e3c52-0f2b-4d51-9a53-1d6c8e0b7a01', '部门应用'),
-  ('6a1e3c52-0f2b-4d51-9a53-1d6c8e0b7a02', '岗位应用'),
-  ('6a1e3c52-0f2b-4d51-9a53-1d6c8e0b7a03', '人员应用');
+  ('6a1e3c52-0f2b-4d51-9a53-3d6c8e0b7a01', '部门应用'),
+  ('6a1e3c52-0f2b-4d51-9a53-3d6c8e0b7a02', '岗位应用'),
+  ('6a1e3c52-0f2b-4d51-9a53-3d6c8e0b7a03', '人员应用');
 -- 按钮: parentid = 上级按钮 (根按钮为 0, 顶部按钮挂在根按钮下), buttontype = 所属按钮类型标识, memberid = 可用的单位/岗位/人员标识 (逗号分隔), taxis = 排序
 DROP TABLE IF EXISTS hr_button;
 CREATE TABLE hr_button (

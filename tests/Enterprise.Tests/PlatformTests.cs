@@ -87,7 +87,7 @@ namespace Enterprise.Tests
         [Fact]
         public void HeadButtonsOfMemberUnitAndStationInTaxisOrderThenFromSession()
         {
-            const string person = "6a1e3c52-0f2b-4d51-9a53-1d6c8e0b7a03", depart = "6a1e3c52-0f2b-4d51-9a53-1d6c8e0b7a01";
+            const string person = "6a1e3c52-0f2b-4d51-9a53-3d6c8e0b7a03", depart = "6a1e3c52-0f2b-4d51-9a53-3d6c8e0b7a01";
             string root = function.GetOneData("hr_button", "id", "parentid=0"), tag = Guid.NewGuid().ToString("N");
             Func<string, string, string, object, int, string> button = (title, ico, type, member, taxis) =>
                 $"insert into hr_button (parentid,title,url,ico,buttontype,memberid,taxis) values ({root},'{title}{tag}','u','{ico}','{type}','{member}',{taxis})";
@@ -106,6 +106,7 @@ namespace Enterprise.Tests
             Assert.Equal(bar, function.GetHeadButton("3"));
             Assert.Contains("depart" + tag, function.GetHeadButton("1"));
             Assert.Contains("late" + tag, function.GetHeadButton("3"));
+            Assert.Equal("<div id='right_title' nowrap='true'><ul class='right_title_menu'></ul></div>", function.GetHeadButton("9"));
         }
 
         [Fact]
