@@ -59,6 +59,11 @@ namespace Enterprise.Tests
             Assert.Equal("09:00:00", none.GetWorkTimeStart());
             Assert.Equal("17:30:00", none.GetWorkTimeEnd());
             Assert.Single(none.GetWorkdays(new DateTime(2021, 2, 1)));
+
+            // 第一个时段跨过午夜：周一 22:00 至周二 06:00
+            Guid night = UserWithCalendar(false);
+            Exec($"insert into Basic_CalendarCycle select CalendarID, 1320, 1800 from Basic_CalendarUserMap where UserID = '{night}'");
+            Assert.Equal("06:00:00", new TimeCardUtility(night).GetWorkTimeEnd());
         }
 
         [Fact]
@@ -77,7 +82,8 @@ namespace Enterprise.Tests
             var sa = stat.Single(s => s.UserId == a);
             var sb = stat.Single(s => s.UserId == b);
             Assert.Equal(new[] { 17, 1, 1 }, new[] { sa.Absence, sa.Late, sa.LeaveEarly });
-            Assert.Equal(new[] { 19, 1, 1 }, new[] { sb.Absence, sb.Late, sb.LeaveEarly });
+            // b 按默认日历 09:00-17:30 统计
+            Assert.Equal(new[] { 19, 1, 0 }, new[] { sb.Absence, sb.Late, sb.LeaveEarly });
         }
 
         [Fact]

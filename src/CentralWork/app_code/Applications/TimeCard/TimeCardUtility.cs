@@ -95,7 +95,7 @@ namespace Applications.TimeCard
                 {
                     dftSH = sp / 60;
                     dftSM = sp % 60;
-                    dftEH = ep / 60;
+                    dftEH = ep % 1440 / 60;
                     dftEM = ep % 60;
                 }
                 else if (sp > 1440)
@@ -172,28 +172,28 @@ namespace Applications.TimeCard
         {
             TimeCardDataContext tcdc = new TimeCardDataContext();
 
-            Dictionary<string, TimeSpan> dffTime = GetWorkTime();
-            TimeSpan start = dffTime["Start"];
-            TimeSpan end = dffTime["End"];
-
             DateTime startDate = new DateTime(date.Year, date.Month, 1);
             DateTime endDate = startDate.AddMonths(1).AddDays(-1);
             endDate = endDate.Date >= DateTime.Now.Date ? DateTime.Now.Date.AddDays(-1) : endDate;
 
-            int workdaysCount = GetWorkdays(startDate, endDate).Count;
-
-            var list = from t in tcdc.App_TimeCard
+            var list = from t in (from t in tcdc.App_TimeCard
                        where t.DDate.Value.Date >= startDate.Date && t.DDate.Value.Date <= endDate.Date
+                       select t).ToList()
                        group t by t.UserID into g
+                       let tc = g.Key == uid ? this : new TimeCardUtility(g.Key) //每个人员按自己的日历
+                       let dffTime = tc.GetWorkTime()
+                       let start = dffTime["Start"]
+                       let end = dffTime["End"]
+                       let workdaysCount = tc.GetWorkdays(startDate, endDate).Count
                        select new Statistics
                        {
                            UserId = g.Key,
                            Absence = (g.Count(s => s.DUTime.HasValue == false)) + (workdaysCount - g.Count()),
-                           Late = g.Count(s => s.DUTime.Value.TimeOfDay > start),
-                           LeaveEarly = g.Count(le => le.DLtime.Value.TimeOfDay < end)
+                           Late = g.Count(s => s.DUTime?.TimeOfDay > start),
+                           LeaveEarly = g.Count(le => le.DLtime?.TimeOfDay < end)
                        };
 
-            return list;
+            return list.AsQueryable();
         }
     }
 }
