@@ -22,8 +22,16 @@ namespace Enterprise.Tests
             }
         }
 
+        // 参数为间隔秒数的触发器，参数不是数字时构造即出错
+        public class SecondsTrigger : Trigger
+        {
+            int seconds;
+            public SecondsTrigger(string paramater) { seconds = int.Parse(paramater); }
+            public override ITrigger ToITrigger() { return TriggerBuilder.Create().WithSimpleSchedule(s => s.WithIntervalInSeconds(seconds)).Build(); }
+        }
+
         const string EverySecond = "* * * * * ?", At3 = "0 0 3 * * ?";
-        static readonly string Stored = NewCode();
+        static readonly string Stored = NewCode(), StoredBadTrigger = NewCode();
 
         // 在 JobSchedulers 首次使用之前存入表中的作业
         static JobSchedulerTests()
@@ -31,6 +39,9 @@ namespace Enterprise.Tests
             using (var db = new DataClassesDataContext())
             {
                 db.Basic_JobSchedulers.InsertOnSubmit(Row(Stored, "stored", EverySecond, true, null));
+                var bad = Row(StoredBadTrigger, "bad", "no seconds", true, null);
+                bad.TriggerType = typeof(SecondsTrigger).AssemblyQualifiedName;
+                db.Basic_JobSchedulers.InsertOnSubmit(bad);
                 db.SubmitChanges();
             }
         }
@@ -92,10 +103,10 @@ namespace Enterprise.Tests
             JobSchedulers.InsertJob(Job(off, "x", EverySecond, false));
             JobSchedulers.InsertJob(Job(badCron, "x", "no cron"));
             JobSchedulers.InsertJob(Job(badType, "x", EverySecond, true, "Enterprise.Tests.NoSuchJob"));
-            foreach (string code in new[] { off, badCron, badType })
+            foreach (string code in new[] { off, badCron, badType, StoredBadTrigger })
                 Assert.Null(JobSchedulers.GetJob(code).NextFireTime);
             Assert.False(FiresWith(off, "x"));
-            foreach (string code in new[] { off, badCron, badType })
+            foreach (string code in new[] { off, badCron, badType, StoredBadTrigger })
                 JobSchedulers.DeleteJob(code);
         }
 

@@ -27,9 +27,9 @@ namespace Basic_JobSchedulers
 				Type t2 = Type.GetType(jobDetail.TriggerType, false);
 				if (t1 != null && t2 != null)
 				{
-					Trigger trigger = jobDetail.TriggerType.CreateTypeInstance(jobDetail.TriggerParamater) as Trigger;
 					try
 					{
+						Trigger trigger = jobDetail.TriggerType.CreateTypeInstance(jobDetail.TriggerParamater) as Trigger;
 						jobDetail.NextFireTime = eScheduler.ScheduleJob(jobDetail.Code, t1, jobDetail.JobParamater, trigger.ToITrigger());
 					}
 					catch { }
