@@ -61,8 +61,8 @@ namespace JALSALIA.Extensions.Workflow
         /// </summary>
         protected override object GetEntity(Guid Id)
         {
-            Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext();
-            return dataContext.Basic_WfButton.FirstOrDefault(p => p.Id == Id);
+            using (Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext())
+                return dataContext.Basic_WfButton.FirstOrDefault(p => p.Id == Id);
         }
 
         /// <summary>

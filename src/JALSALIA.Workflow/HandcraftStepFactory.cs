@@ -39,8 +39,8 @@ namespace JALSALIA.Workflow
         /// </summary>
         protected override object GetEntity(Guid Id)
         {
-            Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext();
-            return dataContext.Basic_WfHandcraftStep.FirstOrDefault(p => p.Id == Id);
+            using (Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext())
+                return dataContext.Basic_WfHandcraftStep.FirstOrDefault(p => p.Id == Id);
         }
 
         /// <summary>

@@ -52,8 +52,8 @@ namespace JALSALIA.Extensions.Workflow
         /// <returns></returns>
         protected override object GetEntity(Guid Id)
         {
-            Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext();
-            return dataContext.Basic_WfButtonConfig.FirstOrDefault(p => p.Id == Id);
+            using (Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext())
+                return dataContext.Basic_WfButtonConfig.FirstOrDefault(p => p.Id == Id);
         }
 
         /// <summary>
@@ -90,8 +90,9 @@ namespace JALSALIA.Extensions.Workflow
         /// <returns></returns>
         public IEnumerable<WfButtonConfig> GetWfButtonConfigs(HandcraftStep thisStep)
         {
-            Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext();
-            Basic_WfButtonConfig[] array = dataContext.Basic_WfButtonConfig.Where(p => p.StepId == thisStep.Id).OrderBy(p => p.Sequence).ToArray();
+            Basic_WfButtonConfig[] array;
+            using (Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext())
+                array = dataContext.Basic_WfButtonConfig.Where(p => p.StepId == thisStep.Id).OrderBy(p => p.Sequence).ToArray();
 
             WfButtonConfig configObj;
             foreach (Basic_WfButtonConfig entityObj in array)
@@ -115,8 +116,9 @@ namespace JALSALIA.Extensions.Workflow
         /// <returns></returns>
         public IEnumerable<WfButtonConfig> GetWfButtonConfigs(WfButton Button)
         {
-            Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext();
-            Basic_WfButtonConfig[] array = dataContext.Basic_WfButtonConfig.Where(p => p.ButtonId == Button.Id).OrderBy(p => p.Sequence).ToArray();
+            Basic_WfButtonConfig[] array;
+            using (Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext())
+                array = dataContext.Basic_WfButtonConfig.Where(p => p.ButtonId == Button.Id).OrderBy(p => p.Sequence).ToArray();
 
             WfButtonConfig configObj;
             foreach (Basic_WfButtonConfig entityObj in array)
