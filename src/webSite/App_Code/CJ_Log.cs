@@ -87,7 +87,7 @@ namespace ZENRERIX
         public static void Add(String Type, String Note)
         {
             JALSALIA.OnLineUser _OnlineUser = HttpContext.Current.Session["OnLineUser"] as JALSALIA.OnLineUser;
-            Add(Type, "", _OnlineUser.ID, DateTime.Now, Note);
+            Add(Type, "", _OnlineUser == null ? Guid.Empty : _OnlineUser.ID, DateTime.Now, Note);
         }
         public static void Add(String Type, String MemName, Guid MemID, DateTime date, String Note)
         {

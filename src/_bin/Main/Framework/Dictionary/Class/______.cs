@@ -247,7 +247,7 @@ namespace JALSALIA.Extensions
         /// <summary>
         /// 数据字典缓存
         /// </summary>
-        public static XElement Items { get { return XElement.Parse(_Items.ToString()); } }
+        public static XElement Items { get { lock (_Items) return XElement.Parse(_Items.ToString()); } }
         /// <summary>
         /// 初始化加载数据字典
         /// </summary>
@@ -297,15 +297,18 @@ namespace JALSALIA.Extensions
         /// <param name="item">要更新的项目</param>
         private static void UpdateData(JALSALIA.Dictionary.Item item)
         {
-            // 查找更新的项目
-            XElement dictItem = (from d in _Items.Descendants("Item") where d.Attribute("ID").Value.Equals(item.ID.ToString()) select d).FirstOrDefault();
-            if (dictItem != null)
+            lock (_Items)
             {
-                // 获取更新后的XML项目
-                XElement newItem = item.ToXElement();
-                dictItem.RemoveAll();
-                // 添加到缓存
-                dictItem.Add(newItem.Attributes() , newItem.Elements());
+                // 查找更新的项目
+                XElement dictItem = (from d in _Items.Descendants("Item") where d.Attribute("ID").Value.Equals(item.ID.ToString()) select d).FirstOrDefault();
+                if (dictItem != null)
+                {
+                    // 获取更新后的XML项目
+                    XElement newItem = item.ToXElement();
+                    dictItem.RemoveAll();
+                    // 添加到缓存
+                    dictItem.Add(newItem.Attributes() , newItem.Elements());
+                }
             }
         }
     }
