@@ -709,6 +709,8 @@ namespace JALSALIA.MeterialManage
                     InputID = newInput.InputID,
                     MeterialBreedID = inputDetail.MeterialBreedID,
                     MeterialID = inputDetail.MeterialID,
+                    FactoryID = inputDetail.FactoryID,
+                    R_IsTurnOverMeterial = inputDetail.R_IsTurnOverMeterial,
                     Money = 0 - inputDetail.Money,
                     Note = inputDetail.Note,
                     Num = 0 - inputDetail.Num,
@@ -722,6 +724,8 @@ namespace JALSALIA.MeterialManage
                     InputID = newInput1.InputID,
                     MeterialBreedID = inputDetail.MeterialBreedID,
                     MeterialID = inputDetail.MeterialID,
+                    FactoryID = inputDetail.FactoryID,
+                    R_IsTurnOverMeterial = inputDetail.R_IsTurnOverMeterial,
                     Money = inputDetail.Money,
                     Note = inputDetail.Note,
                     Num = inputDetail.Num,
@@ -748,7 +752,7 @@ namespace JALSALIA.MeterialManage
                 int month = this.InputDate.Month;
                 decimal sn = 0;
                 string Code = "";
-                string Sql = "Select top 1 Code from Stock_Input where year(InputDate)=" + year + " and month(InputDate)=" + month + " and InputID<" + this.InputID + " order by InputID desc ";
+                string Sql = "Select top 1 Code from Stock_Input where year(InputDate)=" + year + " and month(InputDate)=" + month + " and InputID<" + this.InputID + " and Code not like '%R' order by InputID desc ";
                 DataSet ds = DBHelper.ReadData(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), Sql);
                 if (ds != null)
                 {

@@ -23,8 +23,8 @@ namespace Enterprise.Tests
         static int Insert(string sql) { int id = NewId(); DBHelper.ExecCommand(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), string.Format(sql, id)); return id; }
         static int Depot(int project) { return Insert("insert into Stock_LogicDepot (LogicDepotID, Name) values ({0}, '仓库{0}')" + (project == 0 ? "" : "; insert into Stock_ProjectDepot values (" + project + ", {0})")); }
         static int Type(string code) { return Insert("insert into Stock_MeterialType values ({0}, '" + code + "', '类型" + code + "')"); }
-        static int Meterial(int type, string code) { return Insert("insert into Stock_Meterial (MeterialID, Code, Name, TypeID, Unit) values ({0}, '" + code + "', '物资{0}', " + type + ", '吨')"); }
-        static int Breed(int meterial) { return Insert("insert into Stock_MeterialBreed values ({0}, " + meterial + ", '品牌{0}')"); }
+        static int Meterial(int type, string code) { return Insert("insert into Stock_Meterial (MeterialID, Code, Name, TypeID, Unit) values ({0}, '" + code + "', '物资{0}', " + type + ", '吨\"')"); }
+        static int Breed(int meterial) { return Insert("insert into Stock_MeterialBreed values ({0}, " + meterial + ", '品牌\"{0}')"); }
 
         /// <summary>明细为 物资, 品牌, 数量, 单价 …</summary>
         static Stock_Input Receipt(int depot, int provider, DateTime date, params decimal[] lines)
@@ -58,7 +58,7 @@ namespace Enterprise.Tests
 
             string s = t.BindData();
             Assert.StartsWith("Grid1.Cols = 8 \n", s);
-            AssertCells(s, "3,3=" + Day1.ToString("d"), "4,1=品牌" + b, "4,2=仓库" + d1,
+            AssertCells(s, "3,3=" + Day1.ToString("d"), "4,1=品牌\\\"" + b, "4,2=仓库" + d1,
                 "4,3=2.000", "4,4=4.000", "4,5= 3.000", "4,6= 4.000", "4,7= 2.000", "5,2=仓库" + d2, "5,3=3.000", "5,4=");
             Assert.Contains("Grid1.Range(4,1,5,1).Merge()\n", s);
 
@@ -78,7 +78,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void T8_PricesOfATypesMeterialsByBreedAndDepot_TracedToThePageResponse()
+        public void T8_PricesOfATypesMeterialsByBreedAndDepot_WritesNothingToThePage()
         {
             int type = Type(code), d = Depot(0), m1 = Meterial(type, code + "01"), m2 = Meterial(type, code + "02"), b1 = Breed(m1), b2 = Breed(m1), b3 = Breed(m2);
             Receipt(d, 0, Day1, m1, b1, 10, 2, m1, b2, 10, 5, m2, b3, 1, 7);
@@ -88,11 +88,11 @@ namespace Enterprise.Tests
 
             string s = new T8 { MeterialType = code, BeginDate = Day1, EndDate = Day2, BeginRow = 1 }.BindData();
             Assert.StartsWith("Grid1.Cols = 9 \n", s);
-            AssertCells(s, "3,5=" + Day2.ToString("d"), "4,1=物资" + m1, "4,2=品牌" + b1, "4,3=仓库" + d, "4,4=2.000", "4,5=4.000",
-                "4,6= 3.000", "5,2=品牌" + b2, "5,4=5.000", "6,1=物资" + m2, "6,4=7.000");
+            AssertCells(s, "3,5=" + Day2.ToString("d"), "4,1=物资" + m1, "4,2=品牌\\\"" + b1, "4,3=仓库" + d, "4,4=2.000", "4,5=4.000",
+                "4,6= 3.000", "5,2=品牌\\\"" + b2, "5,4=5.000", "6,1=物资" + m2, "6,4=7.000");
             Assert.DoesNotContain("Cell(5,1)", s);
             Assert.Contains("Grid1.Range(4,1,5,1).Merge()\n", s);
-            Assert.Contains(m2 + "物资" + m2 + "<br>", trace.ToString());
+            Assert.Equal("", trace.ToString());
         }
 
         [Fact]
@@ -138,7 +138,7 @@ namespace Enterprise.Tests
             T1 t = new T1 { BeginDate = R, EndDate = Today, MeterialTypeCode = code, BeginRow = 1, IsHaveMeterial = true };
 
             string s = t.Bind();
-            AssertCells(s, "1,1=类型" + code, "1,5=40.0000", "1,8=32.0000", "1,11=16.0000",
+            AssertCells(s, "1,1=类型" + code, "1,5=40.0000", "3,2=吨\\\"", "1,8=32.0000", "1,11=16.0000",
                 "2,1=   类型" + code + "01", "2,4=2.6667",
                 "3,1=      物资" + a, "3,3=10.0000", "3,4=2.0000", "3,6=6.0000", "3,9=4.0000", "3,12=", "3,15=4.0000",
                 "4,6=5.0000", "4,9=2.0000", "4,12=2.0000", "4,15=", "4,18=2.0000", "4,20=8.0000");

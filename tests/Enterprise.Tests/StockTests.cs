@@ -130,16 +130,18 @@ namespace Enterprise.Tests
             Stock_Input bill = Receipt(d, 4, a, 10, 4);
             bill.UpInputMoney();
             bill.ExecRK();
+            Sql("update Stock_InputDetail set FactoryID=" + d + " where InputID=" + bill.InputID);
+            Stock_Input next = Receipt(d, 4, a, 1, 4);   // 同月之后的入库单已有编号
             bill.DeleteRk();
 
             AssertStock(d, a, 0, 4, 0);
-            DataTable later = Rows("select InputID from Stock_Input where InputID>" + bill.InputID + " and LogicDepotID=" + d + " order by InputID");
+            DataTable later = Rows("select InputID from Stock_Input where InputID>" + next.InputID + " and LogicDepotID=" + d + " order by InputID");
             Stock_Input red = Stock_InputOP.OpenOne((int)later.Rows[0][0]), copy = Stock_InputOP.OpenOne((int)later.Rows[1][0]);
             Assert.Equal(new object[] { bill.Code + "R", 1, bill.InputID, -40m }, new object[] { red.Code, red.State, red.OldInputID, red.InputMoney });
-            int sn = int.Parse(bill.Code.Substring(Config.Stock_InputPreCode.Length + 4));
+            int sn = int.Parse(next.Code.Substring(Config.Stock_InputPreCode.Length + 4));
             Assert.Equal(new object[] { Code.InputCode(sn + 1), 0, 40m }, new object[] { copy.Code, copy.State, copy.InputMoney });
-            Assert.Equal(-10m, new Stock_InputDetailOP().GetData(" InputID=" + red.InputID).Single().Num);
-            Assert.Equal(copy.Code, new Stock_InputDetailOP().GetData(" InputID=" + copy.InputID).Single().R_Code);
+            Stock_InputDetail redItem = new Stock_InputDetailOP().GetData(" InputID=" + red.InputID).Single(), copyItem = new Stock_InputDetailOP().GetData(" InputID=" + copy.InputID).Single();
+            Assert.Equal(new object[] { -10m, (decimal)d, (decimal)d, copy.Code }, new object[] { redItem.Num, redItem.FactoryID, copyItem.FactoryID, copyItem.R_Code });
             Assert.Equal(bill.InputID, Stock_InputOP.OpenOne(bill.InputID).OldInputID);
         }
 
@@ -195,16 +197,17 @@ namespace Enterprise.Tests
             Stock_Exchange bill = Exchange(o, i, a, 6, b, 4);
             bill.ExecExchangeOut();
             bill.ExecExchangeIn();
+            Stock_Exchange next = Exchange(o, i, a, 1);   // 同月之后的调拨单已有编号
             bill.ExecDelete();
 
             AssertStock(o, a, 10, 2, 20);
             AssertStock(o, b, 4, 5, 20);
             AssertStock(i, a, 2, 5, 10);
             AssertStock(i, b, 0, 5, 0);
-            DataTable later = Rows("select ExchangID from Stock_Exchange where ExchangID>" + bill.ExchangID + " and OutputStockID=" + o + " order by ExchangID");
+            DataTable later = Rows("select ExchangID from Stock_Exchange where ExchangID>" + next.ExchangID + " and OutputStockID=" + o + " order by ExchangID");
             Stock_Exchange red = Stock_ExchangeOP.OpenOne((int)later.Rows[0][0]), copy = Stock_ExchangeOP.OpenOne((int)later.Rows[1][0]);
             Assert.Equal(new object[] { bill.Code + "R", 2, bill.ExchangID }, new object[] { red.Code, red.State, red.OldExchangeID });
-            int sn = int.Parse(bill.Code.Substring(Config.Stock_ExchangePreCode.Length + 4));
+            int sn = int.Parse(next.Code.Substring(Config.Stock_ExchangePreCode.Length + 4));
             Assert.Equal(new object[] { Code.ExchangeCode(sn + 1), 0 }, new object[] { copy.Code, copy.State });
 
             Stock_Exchange outOnly = Exchange(o, i, a, 4);
@@ -239,13 +242,14 @@ namespace Enterprise.Tests
 
             op.GetData(" BillID='" + bill + "'");
             op.List.ForEach(l => l.StockMoney = 9);
+            op.List.Add(new Stock_Store_Log { BillID = bill, StockDepotID = d, MeterialID = a, StockNum = 4, StockMoney = 9 });
             op.UpdateAll();
-            Assert.All(op.GetData(" BillID='" + bill + "'"), l => Assert.Equal(9m, l.StockMoney));
+            Assert.Equal(new[] { 9m, 9, 9, 9 }, op.GetData(" BillID='" + bill + "'").Select(l => l.StockMoney));
 
             op.Remove(op.List.First(l => l.StoreLogID == one.StoreLogID));
             Stock_Store_LogOP.Del(op.List[0]);
             Assert.Null(Stock_Store_LogOP.OpenOne(one.StoreLogID));
-            Assert.Single(op.GetData(" BillID='" + bill + "'"));
+            Assert.Equal(2, op.GetData(" BillID='" + bill + "'").Count);
         }
     }
 }

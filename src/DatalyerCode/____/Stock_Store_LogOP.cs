@@ -20,7 +20,7 @@ namespace JALSALIA.MeterialManage
         { 
              if(tmp.IsNewData)
              {
-                 list.Add(tmp);
+                 if (!list.Contains(tmp)) list.Add(tmp);
 				string spName="Insert_Stock_Store_Log";
 				DataSet ds;
                 SqlParameter[] spParams = new SqlParameter[21];

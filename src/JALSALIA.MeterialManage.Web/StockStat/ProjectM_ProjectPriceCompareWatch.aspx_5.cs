@@ -92,11 +92,11 @@ namespace JALSALIA.MeterialManage.Web.Stat
             string sizeString = ""; // 宽度内容
 
             //查询条件
-            string Condition = " num > 0 and price > 0 and r_meterialcode like '" + (this.MeterialType ?? "").Replace("'", "''") + "%' and datediff(d,'" + this.BeginDate.ToString("d") + "',InputDate)>=0 and datediff(d,InputDate,'" + this.EndDate.ToString("d") + "')>=0  ";
+            string Condition = " num > 0 and price > 0 and r_meterialcode like '" + (this.MeterialType ?? "").Replace("'", "''") + "%' and datediff(d,'" + this.BeginDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "',InputDate)>=0 and datediff(d,InputDate,'" + this.EndDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "')>=0  ";
             if (this.ProjectID != 0) Condition += " and r_logicdepotid in (select logincdepotid from stock_projectdepot where projectid = " + this.ProjectID.ToString() + ")";
             if (this.ProviderID != 0) Condition += " and r_providerid = " + this.ProviderID.ToString();
 
-            System.Web.HttpContext.Current.Response.Write(HttpUtility.HtmlEncode(Condition) + "<br>");
+            System.Web.HttpContext.Current.Trace.Write(HttpUtility.HtmlEncode(Condition) + "<br>");
             
             //请求数据
             var ret = new Stock_InputDetailOP().GetData(Condition);
@@ -114,7 +114,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
             }
             inputDates = inputDates.OrderBy(p=>DateTime.Parse(p)).ToList();
             
-            System.Web.HttpContext.Current.Response.Write(inputDates.Count().ToString() + "<br>");
+            System.Web.HttpContext.Current.Trace.Write(inputDates.Count().ToString() + "<br>");
 
             int j = this.BeginRow;
             sizeString += "Grid1.Cols = " + (inputDates.Count() + 7).ToString() + " \n";
@@ -158,8 +158,8 @@ namespace JALSALIA.MeterialManage.Web.Stat
                 int tBreedRow = 0; // 记录品牌行
                 decimal MeterialID = MeterialGroup.Key;
                 string Material = Stock_MeterialOP.OpenOne(MeterialID).Name;
-                System.Web.HttpContext.Current.Response.Write("<hr>");
-                System.Web.HttpContext.Current.Response.Write(HttpUtility.HtmlEncode(MeterialID.ToString() + Material) + "<br>");
+                System.Web.HttpContext.Current.Trace.Write("<hr>");
+                System.Web.HttpContext.Current.Trace.Write(HttpUtility.HtmlEncode(MeterialID.ToString() + Material) + "<br>");
                 var Group2 = MeterialGroup.GroupBy(p => p.MeterialBreedID); //分组品牌
                 foreach (var MeterialBreedGroup in Group2)
                 {
@@ -167,7 +167,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
                     int iBreedRow = 0;
                     decimal MeterialBreedID = MeterialBreedGroup.Key;
                     string MeterialBreed = Stock_MeterialBreedOP.OpenOne(MeterialBreedID).Name;
-                    System.Web.HttpContext.Current.Response.Write(HttpUtility.HtmlEncode(MeterialBreedID.ToString() + MeterialBreed) + "<br>");
+                    System.Web.HttpContext.Current.Trace.Write(HttpUtility.HtmlEncode(MeterialBreedID.ToString() + MeterialBreed) + "<br>");
                     
                     var Group3 = MeterialBreedGroup.GroupBy(p => p.R_LogicDepotID); //分库
                     foreach (var DepotGroup in Group3)
@@ -175,7 +175,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
                         int tDepotRow = 0; // 纪录库房数量
                         decimal LogicDepotID = DepotGroup.Key;
                         string LogicDepot = Stock_LogicDepotOP.OpenOne((int)LogicDepotID).Name;
-                        System.Web.HttpContext.Current.Response.Write(HttpUtility.HtmlEncode(LogicDepotID.ToString() + LogicDepot) + "<br>");
+                        System.Web.HttpContext.Current.Trace.Write(HttpUtility.HtmlEncode(LogicDepotID.ToString() + LogicDepot) + "<br>");
 
                         contents += "Grid1.AddItem(\"\")\n"; 
 
@@ -190,7 +190,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
 
                         contents += "Grid1.Cell(" + j.ToString() + ",3).Text=\"" + HttpUtility.JavaScriptStringEncode(LogicDepot) + "\"\n";
 
-                        System.Web.HttpContext.Current.Response.Write("DepotGroup:" + DepotGroup.Count().ToString() + "<br>");
+                        System.Web.HttpContext.Current.Trace.Write("DepotGroup:" + DepotGroup.Count().ToString() + "<br>");
                         
                         col = 4; // 第4列开始
                         foreach (var record in DepotGroup)
@@ -198,7 +198,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
                             int index = inputDates.FindIndex(p => record.InputDate.Subtract(DateTime.Parse(p)).Days == 0);
                             if (index != -1)
                             {
-                                HttpContext.Current.Response.Write("Grid1.Cell(" + j.ToString() + "," + (col + index).ToString() + ").Text=\"" + record.Price.ToString("F3") + "\"<br>");
+                                HttpContext.Current.Trace.Write("Grid1.Cell(" + j.ToString() + "," + (col + index).ToString() + ").Text=\"" + record.Price.ToString("F3") + "\"<br>");
                                 contents += "Grid1.Cell(" + j.ToString() + "," + (col + index).ToString() + ").Text=\"" + this.Change(record.Price.ToString("F3")) + "\"\n";
                             }
                         }

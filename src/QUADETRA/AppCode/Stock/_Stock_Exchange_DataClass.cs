@@ -377,7 +377,7 @@ namespace JALSALIA.MeterialManage
                     State = 1;//调出状态
                     if (Ret.Length > 0)
                     {
-                        Ret = "<ui> 出库成功但存在下面的情况:" + Ret;
+                        Ret = "<ul> 出库成功但存在下面的情况:" + Ret + "</ul>";
                     }
                     else
                     {
@@ -442,7 +442,7 @@ namespace JALSALIA.MeterialManage
         public void ExecExchangeIn()
         {
             //判断库存物资，如果没有，则新建物资，产生的医库存行
-            lock (lockobject)
+            lock (thislock)
             {
                 Stock_Exchange ExchangeItem = Stock_ExchangeOP.OpenOne(ExchangID);
                 if (ExchangeItem.State == 1)
@@ -627,7 +627,7 @@ namespace JALSALIA.MeterialManage
             lock (locktmpobject)
             {
                 string decimalvalue = "";
-                string sqlstr = "Select top 1 Code from Stock_Exchange where year(OutputDate)=" + nYear + " and month(OutputDate)=" + nMonth + " and ExchangID<" + this.ExchangID.ToString() + " order by ExchangID desc ";
+                string sqlstr = "Select top 1 Code from Stock_Exchange where year(OutputDate)=" + nYear + " and month(OutputDate)=" + nMonth + " and ExchangID<" + this.ExchangID.ToString() + " and Code not like '%R' order by ExchangID desc ";
                 DataSet tmpadwh = DBHelper.ReadData(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), sqlstr);
                 if (tmpadwh != null)
                 {

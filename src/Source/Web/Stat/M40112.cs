@@ -141,7 +141,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
             {
                 Layer = 2;
             }
-            string tstr = "exec Stock_Stat '" + BeginDate.ToString("d") + "','" + EndDate.ToString("d") + "'," + Stock.ToString() + ",'" + (MeterialTypeCode ?? "").Replace("'", "''") + "'," + ToSqlNumber(ProjectID) + "," + Layer;
+            string tstr = "exec Stock_Stat '" + BeginDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "','" + EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'," + Stock.ToString(CultureInfo.InvariantCulture) + ",'" + (MeterialTypeCode ?? "").Replace("'", "''") + "'," + ToSqlNumber(ProjectID) + "," + Layer;
             int layer = 1;
             bool bb = false;    //判断是否出现材料行
             int r = this.BeginRow;
@@ -212,13 +212,13 @@ namespace JALSALIA.MeterialManage.Web.Stat
                         str += "Grid1.AddItem(\"\")\n";
                         if (ip == 1)
                         {
-                            str += "Grid1.Cell(" + r.ToString() + ",1).Text=\"" + space(layer) + dr["r_MeterialName"].ToString() + "\"\n";
+                            str += "Grid1.Cell(" + r.ToString() + ",1).Text=\"" + space(layer) + HttpUtility.JavaScriptStringEncode(dr["r_MeterialName"].ToString()) + "\"\n";
                         }
                         else
                         {
-                            str += "Grid1.Cell(" + r.ToString() + ",1).Text=\"" + space(layer + 1) + dr["r_MeterialName"].ToString() + "\"\n";
+                            str += "Grid1.Cell(" + r.ToString() + ",1).Text=\"" + space(layer + 1) + HttpUtility.JavaScriptStringEncode(dr["r_MeterialName"].ToString()) + "\"\n";
                         }
-                        str += "Grid1.Cell(" + r.ToString() + ",2).Text=\"" + dr["R_Unit"].ToString() + "\"\n";
+                        str += "Grid1.Cell(" + r.ToString() + ",2).Text=\"" + HttpUtility.JavaScriptStringEncode(dr["R_Unit"].ToString()) + "\"\n";
                         inputmoney = decimal.Parse(dr["InputMoney"].ToString());
                         colback = decimal.Parse(dr["StoreMoney"].ToString());
                         tm = decimal.Parse(dr["OutputMoney"].ToString());

@@ -57,8 +57,8 @@ namespace JALSALIA.MeterialManage.Web.Stat
             {
                 return str0;
             }
-            string strWhere = " MeterialID=" + MeterialID + " and datediff(d,'" + BeginDate.ToString("d") + "',InputDate)>=0 " +
-                " and datediff(d,InputDate,'" + EndDate.ToString("d") + "')>=0  "
+            string strWhere = " MeterialID=" + MeterialID + " and datediff(d,'" + BeginDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "',InputDate)>=0 " +
+                " and datediff(d,InputDate,'" + EndDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "')>=0  "
 ;
             if (ProjectID != 0)
                 strWhere += " and r_logicdepotid in (select logincdepotid from stock_projectdepot where projectid = " + ProjectID.ToString() + ")";
@@ -135,9 +135,9 @@ namespace JALSALIA.MeterialManage.Web.Stat
                     str0 += "Grid1.AddItem(\"\")\n";
                     //品种名称
                     if (iDepotRow == 1)
-                        str0 = str0 + "Grid1.Cell(" + row + ",1).Text=\"" + Breed.Key.BreedName + "\"\n";
+                        str0 = str0 + "Grid1.Cell(" + row + ",1).Text=\"" + System.Web.HttpUtility.JavaScriptStringEncode(Breed.Key.BreedName) + "\"\n";
                     
-                    str0 = str0 + "Grid1.Cell(" + row + ",2).Text=\"" + Depot.Key.DepotName + "\"\n";
+                    str0 = str0 + "Grid1.Cell(" + row + ",2).Text=\"" + System.Web.HttpUtility.JavaScriptStringEncode(Depot.Key.DepotName) + "\"\n";
                     col = 3;
                     foreach (var date in DateClass)
                     {
