@@ -391,7 +391,6 @@ namespace JALSALIA.MeterialManage
             return Ret;
         }
 
-        static object lockobject = new object();
         /// <summary>
         /// 判断库存情况-调拨出库
         /// </summary>
