@@ -405,7 +405,6 @@ namespace JALSALIA.MeterialManage
                 {
                     Stock_StoreOP StoreOP = new Stock_StoreOP();
                     Stock_ExchageDetailOP DetailOP = new Stock_ExchageDetailOP();
-                    Stock_Store outstore = null;
                     List<Stock_ExchageDetail> DetailList = DetailOP.GetData(" ExchangeID=" + ExchangID.ToString());
 
                     List<Stock_Store> StoreList = StoreOP.GetData(" StockDepotID=" + OutputStockID.ToString() + " and MeterialID in (select MeterialID from Stock_ExchageDetail where ExchangeID=" + ExchangID.ToString() + ")");
@@ -545,26 +544,26 @@ namespace JALSALIA.MeterialManage
             OldExchangeID = ExchangID;
             Stock_ExchangeOP.Edit(this);//更新老数据//原始记录产生被新单据冲红的编号
 
-            Stock_Exchange NewExchange2 = new Stock_Exchange();
-            NewExchange2.AccountID = AccountID;
-            NewExchange2.MeterialType = MeterialType;
-            NewExchange2.InputDate = InputDate;
-            NewExchange2.InputManagerID = InputManagerID;
-            NewExchange2.InputMoney = InputMoney;
-            NewExchange2.InputStockID = InputStockID;
-            NewExchange2.InputType = InputType;
-            NewExchange2.Note = Note;
-            NewExchange2.OldExchangeID = 0;
-            NewExchange2.OutMoney = OutMoney;
-            NewExchange2.OutputDate = OutputDate;
-            NewExchange2.OutputManagerID = OutputManagerID;
-            NewExchange2.OutputStockID = OutputStockID;
-            NewExchange2.ProvideMode = ProvideMode;
-            NewExchange2.State = 0;
-            NewExchange2.MeterialTypeID = MeterialTypeID;
-            Stock_ExchangeOP.Add(NewExchange2);
-            NewExchange2.Code = (Base.Code.ExchangeCode((int)NewExchange2.GetSn()));
-            Stock_ExchangeOP.Edit(NewExchange2);
+            Stock_Exchange ReplacementExchange = new Stock_Exchange();
+            ReplacementExchange.AccountID = AccountID;
+            ReplacementExchange.MeterialType = MeterialType;
+            ReplacementExchange.InputDate = InputDate;
+            ReplacementExchange.InputManagerID = InputManagerID;
+            ReplacementExchange.InputMoney = InputMoney;
+            ReplacementExchange.InputStockID = InputStockID;
+            ReplacementExchange.InputType = InputType;
+            ReplacementExchange.Note = Note;
+            ReplacementExchange.OldExchangeID = 0;
+            ReplacementExchange.OutMoney = OutMoney;
+            ReplacementExchange.OutputDate = OutputDate;
+            ReplacementExchange.OutputManagerID = OutputManagerID;
+            ReplacementExchange.OutputStockID = OutputStockID;
+            ReplacementExchange.ProvideMode = ProvideMode;
+            ReplacementExchange.State = 0;
+            ReplacementExchange.MeterialTypeID = MeterialTypeID;
+            Stock_ExchangeOP.Add(ReplacementExchange);
+            ReplacementExchange.Code = (Base.Code.ExchangeCode((int)ReplacementExchange.GetSn()));
+            Stock_ExchangeOP.Edit(ReplacementExchange);
 
             Stock_ExchageDetailOP DetailOP = new Stock_ExchageDetailOP();
             List<Stock_ExchageDetail> DetailList = DetailOP.GetData(" ExchangeID = " + ExchangID.ToString());
@@ -601,7 +600,7 @@ namespace JALSALIA.MeterialManage
                 NewExchangeDetail.InputPrice = item.InputPrice;
                 NewExchangeDetail.InputMoney = item.InputMoney;
                 NewExchangeDetail.ExchangeNum = item.ExchangeNum;
-                NewExchangeDetail.ExchangeID = NewExchange2.ExchangID;//产生新单据的明细
+                NewExchangeDetail.ExchangeID = ReplacementExchange.ExchangID;//产生新单据的明细
                 NewExchangeDetail.OutPutDate = item.OutPutDate;
                 NewExchangeDetail.InputDate = item.InputDate;
                 Stock_ExchageDetailOP.Add(NewExchangeDetail);
@@ -625,17 +624,17 @@ namespace JALSALIA.MeterialManage
             decimal Ret = 0;
             lock (locktmpobject)
             {
-                string decimalvalue = "";
+                string lastCode = "";
                 string sqlstr = "Select top 1 Code from Stock_Exchange where year(OutputDate)=" + nYear + " and month(OutputDate)=" + nMonth + " and ExchangID<" + this.ExchangID.ToString() + " and Code not like '%R' order by ExchangID desc ";
-                DataSet tmpadwh = DBHelper.ReadData(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), sqlstr);
-                if (tmpadwh != null)
+                DataSet ds = DBHelper.ReadData(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), sqlstr);
+                if (ds != null)
                 {
-                    if (tmpadwh.Tables.Count > 0)
+                    if (ds.Tables.Count > 0)
                     {
-                        if (tmpadwh.Tables[0].Rows.Count > 0)
+                        if (ds.Tables[0].Rows.Count > 0)
                         {
-                            decimalvalue = tmpadwh.Tables[0].Rows[0][0].ToString();
-                            Ret = decimal.Parse(decimalvalue.Trim().Substring(Config.Stock_ExchangePreCode.Length + 4, Config.ExchangeCodeSize));
+                            lastCode = ds.Tables[0].Rows[0][0].ToString();
+                            Ret = decimal.Parse(lastCode.Trim().Substring(Config.Stock_ExchangePreCode.Length + 4, Config.ExchangeCodeSize));
                         }
                     }
                 }
@@ -742,7 +741,7 @@ namespace JALSALIA.MeterialManage
         public void UpdateRedundanceDataToTable()
         {
             string strSql = "";
-            strSql += " Update Stock_ExchageDetail set R_Code='" + Code.ToString().Replace("'", "''") + "' where ExchangeID=" + ExchangID.ToString();
+            strSql += " Update Stock_ExchageDetail set R_Code='" + Code.Replace("'", "''") + "' where ExchangeID=" + ExchangID.ToString();
             DBHelper.ExecCommand(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), strSql);
         }
 

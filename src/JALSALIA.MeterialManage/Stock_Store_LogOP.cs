@@ -165,7 +165,7 @@ namespace JALSALIA.MeterialManage
                         spParams[20] = new SqlParameter("@IsLeasehold", SqlDbType.Int);
                         spParams[20].Value = tmp.IsLeasehold;
 
-                        spParams[21] = new SqlParameter("@StoreLogID", SqlDbType.Decimal, 18, ParameterDirection.Input, true, 18, 0, "StoreLogID", DataRowVersion.Current, tmp.StoreLogID.ToString());
+                        spParams[21] = new SqlParameter("@StoreLogID", SqlDbType.Decimal, 18, ParameterDirection.Input, true, 18, 0, "StoreLogID", DataRowVersion.Current, tmp.StoreLogID);
 
                         try
                         {
@@ -275,35 +275,35 @@ namespace JALSALIA.MeterialManage
 			}
 
 			string sqlstr="";
-			string sqlstr1="";
+			string countSql="";
 			if(Where!=null)
 			{
 				if(Where.Replace("\"","").Trim().Length > 0)
 				{
 					sqlstr="  1=1 and "+Where.Replace("\"","").Trim();
-					sqlstr1="select count(*) from Stock_Store_Log where 1=1 and "+Where.Replace("\"","").Trim();
+					countSql="select count(*) from Stock_Store_Log where 1=1 and "+Where.Replace("\"","").Trim();
 				}
 				else
 				{
 					sqlstr=" 1=1 ";
-					sqlstr1="select count(*) from Stock_Store_Log  ";
+					countSql="select count(*) from Stock_Store_Log  ";
 				}
 
 			}
 			else
 			{
 				sqlstr=" 1=1 ";
-				sqlstr1="select count(*) from Stock_Store_Log  ";
+				countSql="select count(*) from Stock_Store_Log  ";
 			}
 
 			DataSet ds;
 			try
 			{
-				ds=DBHelper.ReadData(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString),sqlstr1.ToString());
+				ds=DBHelper.ReadData(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString),countSql);
 			}
 			catch(Exception e)
 			{
-				throw new Exception("读取数据列表时发生数据访问错误:Where条件:"+sqlstr1.ToString(),e);
+				throw new Exception("读取数据列表时发生数据访问错误:Where条件:"+countSql,e);
 			}
 
 			if (null!=ds)
@@ -570,7 +570,7 @@ namespace JALSALIA.MeterialManage
 				spParams[20] = new SqlParameter("@IsLeasehold", SqlDbType.Int);
                 spParams[20].Value = tmp.IsLeasehold;
 
-                spParams[21] = new SqlParameter("@StoreLogID", SqlDbType.Decimal, 18, ParameterDirection.Input, true, 18, 0, "StoreLogID", DataRowVersion.Current, tmp.StoreLogID.ToString());
+                spParams[21] = new SqlParameter("@StoreLogID", SqlDbType.Decimal, 18, ParameterDirection.Input, true, 18, 0, "StoreLogID", DataRowVersion.Current, tmp.StoreLogID);
 
 				try
 				{
@@ -648,7 +648,7 @@ namespace JALSALIA.MeterialManage
 				}
 				catch(SqlException e)
 				{
-					throw new Exception("增加数据的时候发生错误：过程=" + "Insert_Stock_Store_Log",e);
+					throw new Exception("增加数据的时候发生错误：过程=" + spName,e);
 				}
 				if (null!=ds)
 				{

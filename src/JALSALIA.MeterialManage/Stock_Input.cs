@@ -451,11 +451,11 @@ namespace JALSALIA.MeterialManage
         {
             if (this.MeterialTypeID > 0)
             {
-                Stock_MeterialType MeterialType = Stock_MeterialTypeOP.OpenOne(MeterialTypeID);
-                if (MeterialType != null)
+                Stock_MeterialType MeterialTypeItem = Stock_MeterialTypeOP.OpenOne(MeterialTypeID);
+                if (MeterialTypeItem != null)
                 {
-                    this.R_MeterialTypeCode = MeterialType.Code;
-                    this.R_MeterialTypeName = MeterialType.TypeName;
+                    this.R_MeterialTypeCode = MeterialTypeItem.Code;
+                    this.R_MeterialTypeName = MeterialTypeItem.TypeName;
                 }
             }
             if (ProviderID > 0)
@@ -675,27 +675,27 @@ namespace JALSALIA.MeterialManage
             Stock_InputOP.Edit(this);
             #endregion
             #region 第二步：生成新的入库单
-            Stock_Input newInput1 = new Stock_Input();
-            newInput1.AccountID = AccountID;
-            newInput1.CarCode = CarCode;
-            newInput1.InputDate = InputDate;
-            newInput1.InputMode = InputMode;
-            newInput1.InputMoney = InputMoney;
-            newInput1.LogicDepotID = LogicDepotID;
-            newInput1.MeterialType = MeterialType;
-            newInput1.Note = Note;
-            newInput1.OutCode = OutCode;
-            newInput1.ProvideMode = ProvideMode;
-            newInput1.ProviderID = ProviderID;
-            newInput1.SendMember = SendMember;
-            newInput1.State = 0;
-            newInput1.MemberID = MemberID;
-            newInput1.OldInputID = 0;
-            newInput1.MeterialTypeID = MeterialTypeID;
-            Stock_InputOP.Add(newInput1);
+            Stock_Input replacementInput = new Stock_Input();
+            replacementInput.AccountID = AccountID;
+            replacementInput.CarCode = CarCode;
+            replacementInput.InputDate = InputDate;
+            replacementInput.InputMode = InputMode;
+            replacementInput.InputMoney = InputMoney;
+            replacementInput.LogicDepotID = LogicDepotID;
+            replacementInput.MeterialType = MeterialType;
+            replacementInput.Note = Note;
+            replacementInput.OutCode = OutCode;
+            replacementInput.ProvideMode = ProvideMode;
+            replacementInput.ProviderID = ProviderID;
+            replacementInput.SendMember = SendMember;
+            replacementInput.State = 0;
+            replacementInput.MemberID = MemberID;
+            replacementInput.OldInputID = 0;
+            replacementInput.MeterialTypeID = MeterialTypeID;
+            Stock_InputOP.Add(replacementInput);
             ///重新生成入库编号
-            newInput1.Code = JALSALIA.MeterialManage.Base.Code.InputCode((int)newInput1.GetSn());
-            Stock_InputOP.Edit(newInput1);
+            replacementInput.Code = JALSALIA.MeterialManage.Base.Code.InputCode((int)replacementInput.GetSn());
+            Stock_InputOP.Edit(replacementInput);
             #endregion
 
             #region 第三步 创建新对应明细
@@ -721,7 +721,7 @@ namespace JALSALIA.MeterialManage
                 });
                 Stock_InputDetailOP.Add(new Stock_InputDetail()
                 {
-                    InputID = newInput1.InputID,
+                    InputID = replacementInput.InputID,
                     MeterialBreedID = inputDetail.MeterialBreedID,
                     MeterialID = inputDetail.MeterialID,
                     FactoryID = inputDetail.FactoryID,
@@ -731,8 +731,8 @@ namespace JALSALIA.MeterialManage
                     Num = inputDetail.Num,
                     Price = inputDetail.Price,
                     DirectPrice = inputDetail.DirectPrice,
-                    R_Code = newInput1.Code,
-                    InputDate = newInput1.InputDate,
+                    R_Code = replacementInput.Code,
+                    InputDate = replacementInput.InputDate,
                 });
             }
             #endregion
@@ -751,7 +751,7 @@ namespace JALSALIA.MeterialManage
                 int year = this.InputDate.Year;
                 int month = this.InputDate.Month;
                 decimal sn = 0;
-                string Code = "";
+                string lastCode = "";
                 string Sql = "Select top 1 Code from Stock_Input where year(InputDate)=" + year + " and month(InputDate)=" + month + " and InputID<" + this.InputID + " and Code not like '%R' order by InputID desc ";
                 DataSet ds = DBHelper.ReadData(DBHelper.CreateDataConnection(Config.JALSALIAApplicationConnectString), Sql);
                 if (ds != null)
@@ -760,8 +760,8 @@ namespace JALSALIA.MeterialManage
                     {
                         if (ds.Tables[0].Rows.Count > 0)
                         {
-                            Code = ds.Tables[0].Rows[0][0].ToString();
-                            sn = decimal.Parse(Code.Trim().Substring(Config.Stock_InputPreCode.Length + 4, Config.RkCodeSize));
+                            lastCode = ds.Tables[0].Rows[0][0].ToString();
+                            sn = decimal.Parse(lastCode.Trim().Substring(Config.Stock_InputPreCode.Length + 4, Config.RkCodeSize));
                         }
                     }
                 }
