@@ -151,28 +151,27 @@ namespace JALSALIA.MeterialManage.Web.Stat
             
             j++;
 
-            var Group1 = ret.GroupBy(p => p.MeterialID);
-            foreach (var MeterialGroup in Group1)
+            var meterialGroups = ret.GroupBy(p => p.MeterialID);
+            foreach (var MeterialGroup in meterialGroups)
             {
                 int tMeterialRow = j; //纪录物料行
-                int tBreedRow = 0; // 记录品牌行
+                int meterialRowCount = 0; // 记录物料行数
                 decimal MeterialID = MeterialGroup.Key;
                 string Material = Stock_MeterialOP.OpenOne(MeterialID).Name;
                 System.Web.HttpContext.Current.Trace.Write("<hr>");
                 System.Web.HttpContext.Current.Trace.Write(HttpUtility.HtmlEncode(MeterialID.ToString() + Material) + "<br>");
-                var Group2 = MeterialGroup.GroupBy(p => p.MeterialBreedID); //分组品牌
-                foreach (var MeterialBreedGroup in Group2)
+                var breedGroups = MeterialGroup.GroupBy(p => p.MeterialBreedID); //分组品牌
+                foreach (var MeterialBreedGroup in breedGroups)
                 {
-                    int tBreedRow2 = j; // 纪录品牌行
+                    int breedRow = j; // 纪录品牌行
                     int iBreedRow = 0;
                     decimal MeterialBreedID = MeterialBreedGroup.Key;
                     string MeterialBreed = Stock_MeterialBreedOP.OpenOne(MeterialBreedID).Name;
                     System.Web.HttpContext.Current.Trace.Write(HttpUtility.HtmlEncode(MeterialBreedID.ToString() + MeterialBreed) + "<br>");
                     
-                    var Group3 = MeterialBreedGroup.GroupBy(p => p.R_LogicDepotID); //分库
-                    foreach (var DepotGroup in Group3)
+                    var depotGroups = MeterialBreedGroup.GroupBy(p => p.R_LogicDepotID); //分库
+                    foreach (var DepotGroup in depotGroups)
                     {
-                        int tDepotRow = 0; // 纪录库房数量
                         decimal LogicDepotID = DepotGroup.Key;
                         string LogicDepot = Stock_LogicDepotOP.OpenOne((int)LogicDepotID).Name;
                         System.Web.HttpContext.Current.Trace.Write(HttpUtility.HtmlEncode(LogicDepotID.ToString() + LogicDepot) + "<br>");
@@ -207,14 +206,13 @@ namespace JALSALIA.MeterialManage.Web.Stat
                         contents += "Grid1.Cell(" + j.ToString() + "," + (col + inputDates.Count() + 1) + ").Text=\" " + this.Change(DepotGroup.Select(p => p.Price).Max().ToString("F3")) + "\"\n";
                         contents += "Grid1.Cell(" + j.ToString() + "," + (col + inputDates.Count() + 2) + ").Text=\" " + this.Change(DepotGroup.Select(p => p.Price).Min().ToString("F3")) + "\"\n";
 
-                        tBreedRow++;
-                        tDepotRow++;
+                        meterialRowCount++;
                         iBreedRow++;
                         j++;
                     }
-                    mergeString += "Grid1.Range(" + tBreedRow2.ToString() + ",2," + (tBreedRow2 + Group3.Count() - 1).ToString() + ",2).Merge()\n";
+                    mergeString += "Grid1.Range(" + breedRow.ToString() + ",2," + (breedRow + depotGroups.Count() - 1).ToString() + ",2).Merge()\n";
                 }
-                mergeString+="Grid1.Range(" + tMeterialRow.ToString() + ",1," + (tMeterialRow + tBreedRow - 1).ToString() + ",1).Merge()\n";
+                mergeString+="Grid1.Range(" + tMeterialRow.ToString() + ",1," + (tMeterialRow + meterialRowCount - 1).ToString() + ",1).Merge()\n";
             }
             return sizeString + contents+ mergeString;
         }

@@ -143,13 +143,11 @@ namespace JALSALIA.MeterialManage.Web.Stat
             }
             string tstr = "exec Stock_Stat '" + BeginDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "','" + EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'," + Stock.ToString(CultureInfo.InvariantCulture) + ",'" + (MeterialTypeCode ?? "").Replace("'", "''") + "'," + ToSqlNumber(ProjectID) + "," + Layer;
             int layer = 1;
-            bool bb = false;    //判断是否出现材料行
+            bool showRow = false;    //判断是否出现材料行
             int r = this.BeginRow;
-            decimal inputmoney, tm;
-            //输出情况
-            decimal colback;
-            DataSet ds = new DataSet();
-            ds = Comm.DBHelper.ReadData(Comm.DBHelper.CreateDataConnection(Comm.Config.JALSALIAApplicationConnectString), tstr);
+            decimal inputmoney, outputmoney;
+            decimal storemoney;
+            DataSet ds = Comm.DBHelper.ReadData(Comm.DBHelper.CreateDataConnection(Comm.Config.JALSALIAApplicationConnectString), tstr);
 
             #region 判断是否出现材料行
             //判断是否出现材料行
@@ -189,20 +187,20 @@ namespace JALSALIA.MeterialManage.Web.Stat
 
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
-                    bb = false;
-                    decimal ip = int.Parse(dr["IsType"].ToString());
-                    if (ip == 0)
+                    showRow = false;
+                    int isType = int.Parse(dr["IsType"].ToString());
+                    if (isType == 0)
                     {
                         if (IsHaveMeterial)
                         {
-                            bb = true;
+                            showRow = true;
                         }
                     }
                     else
                     {
-                        bb = true;
+                        showRow = true;
                     }
-                    if (bb)
+                    if (showRow)
                     {
                         layer = int.Parse(dr["layer"].ToString());
                         if (layer > Layer)
@@ -210,7 +208,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
                             continue;
                         }
                         str += "Grid1.AddItem(\"\")\n";
-                        if (ip == 1)
+                        if (isType == 1)
                         {
                             str += "Grid1.Cell(" + r.ToString() + ",1).Text=\"" + space(layer) + HttpUtility.JavaScriptStringEncode(dr["r_MeterialName"].ToString()) + "\"\n";
                         }
@@ -220,16 +218,16 @@ namespace JALSALIA.MeterialManage.Web.Stat
                         }
                         str += "Grid1.Cell(" + r.ToString() + ",2).Text=\"" + HttpUtility.JavaScriptStringEncode(dr["R_Unit"].ToString()) + "\"\n";
                         inputmoney = decimal.Parse(dr["InputMoney"].ToString());
-                        colback = decimal.Parse(dr["StoreMoney"].ToString());
-                        tm = decimal.Parse(dr["OutputMoney"].ToString());
-                        if ((inputmoney - colback) != tm)
+                        storemoney = decimal.Parse(dr["StoreMoney"].ToString());
+                        outputmoney = decimal.Parse(dr["OutputMoney"].ToString());
+                        if ((inputmoney - storemoney) != outputmoney)
                         {
                             DataRow ldr = Table.NewRow();
                             ldr["MeterialId"] = decimal.Parse(dr["MeterialID"].ToString());
                             ldr["MeterialName"] = dr["R_MeterialName"].ToString();
                             ldr["InputMoney"] = inputmoney;
-                            ldr["StoreMoney"] = colback;
-                            ldr["OutputMoney"] = tm;
+                            ldr["StoreMoney"] = storemoney;
+                            ldr["OutputMoney"] = outputmoney;
                             Table.Rows.Add(ldr);
                         }
                         #region 进账
@@ -354,7 +352,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
 
 
                         #region 颜色
-                        if (ip == 1)
+                        if (isType == 1)
                         {
                             if (layer == 1)
                             {

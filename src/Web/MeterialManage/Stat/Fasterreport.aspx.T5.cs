@@ -49,13 +49,13 @@ namespace JALSALIA.MeterialManage.Web.Stat
         public string BindData()
         {
 
-            string str0 = "";
-            string str1 = "";
-            string str2 = "";
+            string contents = "";
+            string mergeString = "";
+            string sizeString = "";
             Stock_Meterial oneMeterial = Stock_MeterialOP.OpenOne(MeterialID);
             if (oneMeterial == null)
             {
-                return str0;
+                return contents;
             }
             string strWhere = " MeterialID=" + MeterialID + " and datediff(d,'" + BeginDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "',InputDate)>=0 " +
                 " and datediff(d,InputDate,'" + EndDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "')>=0  "
@@ -64,61 +64,61 @@ namespace JALSALIA.MeterialManage.Web.Stat
                 strWhere += " and r_logicdepotid in (select logincdepotid from stock_projectdepot where projectid = " + ProjectID.ToString() + ")";
             if (ProviderID != 0)
                 strWhere += " and r_providerid = " + ProviderID.ToString();
-            List<Stock_InputDetail> list1 = new Stock_InputDetailOP().GetData(strWhere);
-            if (list1.Count == 0)
+            List<Stock_InputDetail> inputDetails = new Stock_InputDetailOP().GetData(strWhere);
+            if (inputDetails.Count == 0)
             {
-                return str0;
+                return contents;
             }
-            var BreedClass = from item in list1 group item by new { BreedName = item.R_BreedName, BreedID = item.MeterialBreedID };
+            var BreedClass = from item in inputDetails group item by new { BreedName = item.R_BreedName, BreedID = item.MeterialBreedID };
             if (BreedClass.Count() == 0)
             {
-                return str0;
+                return contents;
             }
             //库房分类
-            var DepotClass = from item in list1 group item by new { depotID = item.R_LogicDepotID, DepotName = item.R_LogincDepotName };
+            var DepotClass = from item in inputDetails group item by new { depotID = item.R_LogicDepotID, DepotName = item.R_LogincDepotName };
             int iDepotCount = DepotClass.Count();
             if (iDepotCount == 0)
             {
-                return str0;
+                return contents;
             }
             //日期小项分类
-            var DateClass = from item in list1 group item by new { DT = item.InputDate.ToString("d") };
+            var DateClass = from item in inputDetails group item by new { DT = item.InputDate.ToString("d") };
             int ColCoount = DateClass.Count();
 
             int row = BeginRow;
             //总列数
-            str2 = str2 + "Grid1.Cols = " + (ColCoount + 6).ToString() + " \n";
-            str2 = str2 + "Grid1.AddItem(\"\")\n";
+            sizeString = sizeString + "Grid1.Cols = " + (ColCoount + 6).ToString() + " \n";
+            sizeString = sizeString + "Grid1.AddItem(\"\")\n";
             //统计标题
-            str2 = str2 + "Grid1.Cell(" + row + ",1).Text=\"材料采购价格分析\"\n";
-            str1 = str1 + "Grid1.Range(" + row + ",1," + row + "," + (ColCoount + 5) + ").Merge()\n";
+            sizeString = sizeString + "Grid1.Cell(" + row + ",1).Text=\"材料采购价格分析\"\n";
+            mergeString = mergeString + "Grid1.Range(" + row + ",1," + row + "," + (ColCoount + 5) + ").Merge()\n";
             row++;
             //添加小项标题
-            str2 = str2 + "Grid1.AddItem(\"\")\n";
-            str2 = str2 + "Grid1.Cell(" + row + ",1).Text=\"品    牌\"\n";
-            str2 = str2 + "Grid1.Cell(" + row + ",2).Text=\"库    房\"\n";
-            str2 = str2 + "Grid1.Cell(" + row + ",3).Text=\"采购日期\"\n";
+            sizeString = sizeString + "Grid1.AddItem(\"\")\n";
+            sizeString = sizeString + "Grid1.Cell(" + row + ",1).Text=\"品    牌\"\n";
+            sizeString = sizeString + "Grid1.Cell(" + row + ",2).Text=\"库    房\"\n";
+            sizeString = sizeString + "Grid1.Cell(" + row + ",3).Text=\"采购日期\"\n";
 
             //合并小项
-            str1 = str1 + "Grid1.Range(" + row + ",3," + row + "," + (ColCoount + 2) + ").Merge()\n";
+            mergeString = mergeString + "Grid1.Range(" + row + ",3," + row + "," + (ColCoount + 2) + ").Merge()\n";
             //合计
-            str2 = str2 + "Grid1.Cell(" + row + "," + (ColCoount + 3) + ").Text=\"平均价\"\n";
-            str2 = str2 + "Grid1.Cell(" + row + "," + (ColCoount + 4) + ").Text=\"最高价\"\n";
-            str2 = str2 + "Grid1.Cell(" + row + "," + (ColCoount + 5) + ").Text=\"最低价\"\n";
+            sizeString = sizeString + "Grid1.Cell(" + row + "," + (ColCoount + 3) + ").Text=\"平均价\"\n";
+            sizeString = sizeString + "Grid1.Cell(" + row + "," + (ColCoount + 4) + ").Text=\"最高价\"\n";
+            sizeString = sizeString + "Grid1.Cell(" + row + "," + (ColCoount + 5) + ").Text=\"最低价\"\n";
 
-            str1 = str1 + "Grid1.Range(" + row + ",1," + (row + 1) + ",1).Merge()\n";
-            str1 = str1 + "Grid1.Range(" + row + ",2," + (row + 1) + ",2).Merge()\n";
+            mergeString = mergeString + "Grid1.Range(" + row + ",1," + (row + 1) + ",1).Merge()\n";
+            mergeString = mergeString + "Grid1.Range(" + row + ",2," + (row + 1) + ",2).Merge()\n";
             //合计合并
-            str1 = str1 + "Grid1.Range(" + row + "," + (ColCoount + 3) + "," + (row + 1) + "," + (ColCoount + 3) + ").Merge()\n";
-            str1 = str1 + "Grid1.Range(" + row + "," + (ColCoount + 4) + "," + (row + 1) + "," + (ColCoount + 4) + ").Merge()\n";
-            str1 = str1 + "Grid1.Range(" + row + "," + (ColCoount + 5) + "," + (row + 1) + "," + (ColCoount + 5) + ").Merge()\n";
+            mergeString = mergeString + "Grid1.Range(" + row + "," + (ColCoount + 3) + "," + (row + 1) + "," + (ColCoount + 3) + ").Merge()\n";
+            mergeString = mergeString + "Grid1.Range(" + row + "," + (ColCoount + 4) + "," + (row + 1) + "," + (ColCoount + 4) + ").Merge()\n";
+            mergeString = mergeString + "Grid1.Range(" + row + "," + (ColCoount + 5) + "," + (row + 1) + "," + (ColCoount + 5) + ").Merge()\n";
             row++;
             //添加小项标题
-            str2 = str2 + "Grid1.AddItem(\"\")\n";
+            sizeString = sizeString + "Grid1.AddItem(\"\")\n";
             int col = 3;
             foreach (var date in DateClass)
             {
-                str2 = str2 + "Grid1.Cell(" + row + "," + col + ").Text=\"" + date.Key.DT + "\"\n";
+                sizeString = sizeString + "Grid1.Cell(" + row + "," + col + ").Text=\"" + date.Key.DT + "\"\n";
                 col++;
             }
             row++;
@@ -127,40 +127,40 @@ namespace JALSALIA.MeterialManage.Web.Stat
             //遍历品种类
             foreach (var Breed in BreedClass)
             {
-                str1 = str1 + "Grid1.Range(" + row + ",1," + (row + iDepotCount - 1) + ",1).Merge()\n";
+                mergeString = mergeString + "Grid1.Range(" + row + ",1," + (row + iDepotCount - 1) + ",1).Merge()\n";
                 int iDepotRow = 1;
                 //遍历库房
                 foreach (var Depot in DepotClass)
                 {
-                    str0 += "Grid1.AddItem(\"\")\n";
+                    contents += "Grid1.AddItem(\"\")\n";
                     //品种名称
                     if (iDepotRow == 1)
-                        str0 = str0 + "Grid1.Cell(" + row + ",1).Text=\"" + System.Web.HttpUtility.JavaScriptStringEncode(Breed.Key.BreedName) + "\"\n";
+                        contents = contents + "Grid1.Cell(" + row + ",1).Text=\"" + System.Web.HttpUtility.JavaScriptStringEncode(Breed.Key.BreedName) + "\"\n";
                     
-                    str0 = str0 + "Grid1.Cell(" + row + ",2).Text=\"" + System.Web.HttpUtility.JavaScriptStringEncode(Depot.Key.DepotName) + "\"\n";
+                    contents = contents + "Grid1.Cell(" + row + ",2).Text=\"" + System.Web.HttpUtility.JavaScriptStringEncode(Depot.Key.DepotName) + "\"\n";
                     col = 3;
                     foreach (var date in DateClass)
                     {
-                        var List3 = from item in list1 where item.InputDate.Subtract(DateTime.Parse(date.Key.DT)).Days == 0 && Breed.Key.BreedID == item.MeterialBreedID && Depot.Key.depotID == item.R_LogicDepotID select item;
-                        if (List3.Count() > 0)
+                        var dayItems = from item in inputDetails where item.InputDate.Subtract(DateTime.Parse(date.Key.DT)).Days == 0 && Breed.Key.BreedID == item.MeterialBreedID && Depot.Key.depotID == item.R_LogicDepotID select item;
+                        if (dayItems.Count() > 0)
                         {
-                            str0 = str0 + "Grid1.Cell(" + row + "," + col + ").Text=\"" + Change(List3.Select(item => item.Price).FirstOrDefault().ToString("F3")) + "\"\n";
+                            contents = contents + "Grid1.Cell(" + row + "," + col + ").Text=\"" + Change(dayItems.Select(item => item.Price).FirstOrDefault().ToString("F3")) + "\"\n";
                         }
                         else
                         {
-                            str0 = str0 + "Grid1.Cell(" + row + "," + col + ").Text=\"\"\n";
+                            contents = contents + "Grid1.Cell(" + row + "," + col + ").Text=\"\"\n";
                         }
                         col++;
                     }
                   
-                   var List4 = from item in list1 where Breed.Key.BreedID == item.MeterialBreedID && Depot.Key.depotID == item.R_LogicDepotID select item;
-                   if (List4.Count() > 0)
+                   var depotItems = from item in inputDetails where Breed.Key.BreedID == item.MeterialBreedID && Depot.Key.depotID == item.R_LogicDepotID select item;
+                   if (depotItems.Count() > 0)
                    {
-                       str0 = str0 + "Grid1.Cell(" + row + "," + col + ").Text=\" " +  Change(List4.Select(item => item.Price).Average().ToString("F3"))  + "\"\n";
+                       contents = contents + "Grid1.Cell(" + row + "," + col + ").Text=\" " +  Change(depotItems.Select(item => item.Price).Average().ToString("F3"))  + "\"\n";
                        col++;
-                       str0 = str0 + "Grid1.Cell(" + row + "," + col + ").Text=\" " + Change(List4.Select(item => item.Price).Max().ToString("F3")) + "\"\n";
+                       contents = contents + "Grid1.Cell(" + row + "," + col + ").Text=\" " + Change(depotItems.Select(item => item.Price).Max().ToString("F3")) + "\"\n";
                        col++;
-                       str0 = str0 + "Grid1.Cell(" + row + "," + col + ").Text=\" " + Change(List4.Select(item => item.Price).Min().ToString("F3")) + "\"\n";
+                       contents = contents + "Grid1.Cell(" + row + "," + col + ").Text=\" " + Change(depotItems.Select(item => item.Price).Min().ToString("F3")) + "\"\n";
                        col++;
                    }
                     iDepotRow++;
@@ -168,7 +168,7 @@ namespace JALSALIA.MeterialManage.Web.Stat
                     row++;
                 }
             }
-            return str2 + str0 + str1;
+            return sizeString + contents + mergeString;
 
         }
         private string Change(string x)
