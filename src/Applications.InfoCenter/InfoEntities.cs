@@ -2,7 +2,7 @@ using System.Data.Linq.Mapping;
 
 namespace Applications.InfoCenter
 {
-    // 信息中心实体（DataClassesDataContext 的五张表；调用方不读任何成员）
+    // 信息中心实体（DataClassesDataContext 的五张表）
     [Table(Name = "dbo.App_Info_Directory")]
     public class App_Info_Directory { }
 

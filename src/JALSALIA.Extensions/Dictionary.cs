@@ -253,11 +253,10 @@ namespace JALSALIA.Extensions
         /// </summary>
         static Dictionary()
         {
-            JALSALIA.Dictionary.Item item = null;
             JALSALIA.Dictionary.Item[] items = JALSALIA.Dictionary.Instance.GetRootItems();
             for (int i = 0; i < items.Length; i++)
             {
-                item = items[i];
+                JALSALIA.Dictionary.Item item = items[i];
                 _Items.Add(item.ToXElement());
             }
 

@@ -23,37 +23,37 @@ namespace ZENRERIX
         private System.Decimal _ID;
         public System.Decimal ID
         {
-            get { { return this._ID; } }
+            get { return this._ID; }
             set { this._ID = value; this.IsChange = true; }
         }
         private System.String _Type;
         public System.String Type
         {
-            get { { return this._Type; } }
+            get { return this._Type; }
             set { this._Type = value; this.IsChange = true; }
         }
         private System.String _OwnerName;
         public System.String OwnerName
         {
-            get { { return this._OwnerName; } }
+            get { return this._OwnerName; }
             set { this._OwnerName = value; this.IsChange = true; }
         }
         private System.String _ActionInfo;
         public System.String ActionInfo
         {
-            get { { return this._ActionInfo; } }
+            get { return this._ActionInfo; }
             set { this._ActionInfo = value; this.IsChange = true; }
         }
         private System.DateTime _Date;
         public System.DateTime Date
         {
-            get { { return this._Date; } }
+            get { return this._Date; }
             set { this._Date = value; this.IsChange = true; }
         }
         private System.Guid _OwnerID;
         public System.Guid OwnerID
         {
-            get { { return this._OwnerID; } }
+            get { return this._OwnerID; }
             set { this._OwnerID = value; this.IsChange = true; }
         }
         private Boolean _IsChange;
@@ -71,8 +71,7 @@ namespace ZENRERIX
 
         public void UpdateRedundanceData()
         {
-            MemberCommon m;
-            m = Instance.GetMember(this.OwnerID);
+            MemberCommon m = Instance.GetMember(this.OwnerID);
             if (m != null)
             {
                 this.OwnerName = m.Name;

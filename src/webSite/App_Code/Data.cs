@@ -51,14 +51,13 @@ namespace JALSALIA.Common.Addon
         /// <returns>当被检测的对象成员是源对象或源对象的下级时，返回值为true；否则为false</returns>
         public static bool IsMemberInIDString(string[] IDString, Guid MemberID)
         {
-            MemberCommon member;
-            IDString = IDString.Where<string>(p => p.Trim().Length > 0).ToArray<string>();
+            IDString = IDString.Where(p => p.Trim().Length > 0).ToArray();
             MemberCommon[] members = Instance.GetMember(ID.GetIdArrayByStringArray(IDString));
             for (int i = 0; i < members.Length; i++)
             {
-                member = members[i];
+                MemberCommon member = members[i];
                 Personnel[] ps = member.GetAllChildPersonnels();
-                if (ps.Where<Personnel>(p => p.ID == MemberID).Count<Personnel>() > 0 || member.ID == MemberID)
+                if (ps.Where(p => p.ID == MemberID).Count() > 0 || member.ID == MemberID)
                 {
                     return true;
                 }
@@ -75,7 +74,7 @@ namespace JALSALIA.Common.Addon
         /// <returns></returns>
         public static bool IsMemberInVoteIDString(string[] IDString, Guid MemberID, int count)
         {
-            IDString = IDString.Where<string>(p => p.Trim().Length > 0).ToArray<string>();
+            IDString = IDString.Where(p => p.Trim().Length > 0).ToArray();
             int votecount = 0;
             MemberCommon[] members = Instance.GetMember(ID.GetIdArrayByStringArray(IDString));
             for (int i = 0; i < members.Length; i++)
@@ -84,7 +83,7 @@ namespace JALSALIA.Common.Addon
                 Personnel[] ps = member.GetAllChildPersonnels();
 
                 //判断组成员中是否有足够的人数
-                if (ps.Where<Personnel>(p => p.ID == MemberID).Count() >= count)
+                if (ps.Where(p => p.ID == MemberID).Count() >= count)
                 {
                     return true;
                 }
@@ -220,17 +219,16 @@ namespace PlatformManage.HeadPageMagage
 		    IEnumerable<Basic_Messages.Messages.Message> objItem = from item in Basic_Messages.Messages.GetUserValidMessages(new Guid(HttpContext.Current.Session["MemID"].ToString()), parameter, null, null)
 		                  orderby item.ValidTime descending
 		                  select item;
-            objItem = objItem.Take<Basic_Messages.Messages.Message>(amount);
+            objItem = objItem.Take(amount);
 		    if (objItem.Count() == 0)
 		        return null;
 		    
-            string mtsrc = "";
 		    XElement items = new XElement("Datasheet");
 		    XAttribute att = new XAttribute("Title", parameter);
 		    items.Add(att);
 		    att = new XAttribute("More", "");
 		    items.Add(att);
-		    att = new XAttribute("Icon", mtsrc);
+		    att = new XAttribute("Icon", "");
 		    items.Add(att);
 		    //添加记录
 		    foreach (Basic_Messages.Messages.Message item in objItem)
