@@ -23,14 +23,14 @@ namespace Basic_JobSchedulers
 		{
 			if (jobDetail.Valid)
 			{
-				Type t1 = Type.GetType(jobDetail.JobType, false);
-				Type t2 = Type.GetType(jobDetail.TriggerType, false);
-				if (t1 != null && t2 != null)
+				Type jobType = Type.GetType(jobDetail.JobType, false);
+				Type triggerType = Type.GetType(jobDetail.TriggerType, false);
+				if (jobType != null && triggerType != null)
 				{
 					try
 					{
 						Trigger trigger = jobDetail.TriggerType.CreateTypeInstance(jobDetail.TriggerParamater) as Trigger;
-						jobDetail.NextFireTime = eScheduler.ScheduleJob(jobDetail.Code, t1, jobDetail.JobParamater, trigger.ToITrigger());
+						jobDetail.NextFireTime = eScheduler.ScheduleJob(jobDetail.Code, jobType, jobDetail.JobParamater, trigger.ToITrigger());
 					}
 					catch { }
 				}

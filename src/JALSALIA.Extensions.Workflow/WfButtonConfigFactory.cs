@@ -90,12 +90,12 @@ namespace JALSALIA.Extensions.Workflow
         /// <returns></returns>
         public IEnumerable<WfButtonConfig> GetWfButtonConfigs(HandcraftStep thisStep)
         {
-            Basic_WfButtonConfig[] array;
+            Basic_WfButtonConfig[] entities;
             using (Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext())
-                array = dataContext.Basic_WfButtonConfig.Where(p => p.StepId == thisStep.Id).OrderBy(p => p.Sequence).ToArray();
+                entities = dataContext.Basic_WfButtonConfig.Where(p => p.StepId == thisStep.Id).OrderBy(p => p.Sequence).ToArray();
 
             WfButtonConfig configObj;
-            foreach (Basic_WfButtonConfig entityObj in array)
+            foreach (Basic_WfButtonConfig entityObj in entities)
             {
                 configObj = this.FindByCache(entityObj.Id);
                 if (configObj == null)
@@ -116,12 +116,12 @@ namespace JALSALIA.Extensions.Workflow
         /// <returns></returns>
         public IEnumerable<WfButtonConfig> GetWfButtonConfigs(WfButton Button)
         {
-            Basic_WfButtonConfig[] array;
+            Basic_WfButtonConfig[] entities;
             using (Basic_WokflowDataClassesDataContext dataContext = new Basic_WokflowDataClassesDataContext())
-                array = dataContext.Basic_WfButtonConfig.Where(p => p.ButtonId == Button.Id).OrderBy(p => p.Sequence).ToArray();
+                entities = dataContext.Basic_WfButtonConfig.Where(p => p.ButtonId == Button.Id).OrderBy(p => p.Sequence).ToArray();
 
             WfButtonConfig configObj;
-            foreach (Basic_WfButtonConfig entityObj in array)
+            foreach (Basic_WfButtonConfig entityObj in entities)
             {
                 configObj = this.FindByCache(entityObj.Id);
                 if (configObj == null)
@@ -131,7 +131,7 @@ namespace JALSALIA.Extensions.Workflow
                     this.Items.Add(configObj);
                 }
             }
-            return from p in this.Items where p.Step != null && (object)p.WfButton == (object)Button orderby p.Sequence select p;
+            return from p in this.Items where p.Step != null && p.WfButton == Button orderby p.Sequence select p;
         }
     }
 }
