@@ -1,4 +1,4 @@
-// The README's example: makes a little data, then runs a few of the library's jobs against the SQL Server stand-in.
+// The README's example: makes a little data, then calls a few of the library's operations against the SQL Server stand-in.
 using System;
 using System.Linq;
 using Applications.TimeCard;

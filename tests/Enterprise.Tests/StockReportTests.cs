@@ -83,8 +83,8 @@ namespace Enterprise.Tests
             int type = Type(code), d = Depot(0), m1 = Meterial(type, code + "01"), m2 = Meterial(type, code + "02"), b1 = Breed(m1), b2 = Breed(m1), b3 = Breed(m2);
             Receipt(d, 0, Day1, m1, b1, 10, 2, m1, b2, 10, 5, m2, b3, 1, 7);
             Receipt(d, 0, Day2, m1, b1, 10, 4);
-            StringWriter trace = new StringWriter();
-            Page(trace);
+            StringWriter response = new StringWriter();
+            Page(response);
 
             string s = new T8 { MeterialType = code, BeginDate = Day1, EndDate = Day2, BeginRow = 1 }.BindData();
             Assert.StartsWith("Grid1.Cols = 9 \n", s);
@@ -92,7 +92,7 @@ namespace Enterprise.Tests
                 "4,6= 3.000", "5,2=品牌\\\"" + b2, "5,4=5.000", "6,1=物资" + m2, "6,4=7.000");
             Assert.DoesNotContain("Cell(5,1)", s);
             Assert.Contains("Grid1.Range(4,1,5,1).Merge()\n", s);
-            Assert.Equal("", trace.ToString());
+            Assert.Equal("", response.ToString());
         }
 
         [Fact]

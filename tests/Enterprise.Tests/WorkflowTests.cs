@@ -14,12 +14,12 @@ namespace Enterprise.Tests
     {
         static object Exec(string sql, params object[] args)
         {
-            return ExecIn("JALSALIAConnectionString", sql, args);
+            return ExecIn(TestDb.Platform, sql, args);
         }
 
-        static object ExecIn(string catalog, string sql, params object[] args)
+        static object ExecIn(string setting, string sql, params object[] args)
         {
-            using (var cn = new SqlConnection(ConfigurationManager.ConnectionStrings[catalog].ConnectionString))
+            using (var cn = new SqlConnection(ConfigurationManager.ConnectionStrings[setting].ConnectionString))
             {
                 var cmd = new SqlCommand(sql, cn);
                 for (int i = 0; i < args.Length; i++)
@@ -80,10 +80,10 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { inForce, past, future }.OrderBy(p => p), user.GetAllConsigns().Select(p => p.Id).OrderBy(p => p));
 
             Guid cal = Guid.NewGuid();
-            ExecIn("JALSALIAApplicationConnectionString", "insert into Basic_Calendar (ID, Name, IsDefault) values (@p0, '夜班', 0)", cal);
-            ExecIn("JALSALIAApplicationConnectionString", "insert into Basic_CalendarCycle (CalendarID, StartPoint, EndPoint) values (@p0, 1260, 1740)", cal);
-            ExecIn("JALSALIAApplicationConnectionString", "insert into Basic_CalendarDay (CalendarID, Day, IsWorkDay) values (@p0, @p1, 0)", cal, new DateTime(2026, 5, 1));
-            ExecIn("JALSALIAApplicationConnectionString", "insert into Basic_CalendarUserMap (UserID, CalendarID) values (@p0, @p1)", user.Id, cal);
+            ExecIn(TestDb.App, "insert into Basic_Calendar (ID, Name, IsDefault) values (@p0, '夜班', 0)", cal);
+            ExecIn(TestDb.App, "insert into Basic_CalendarCycle (CalendarID, StartPoint, EndPoint) values (@p0, 1260, 1740)", cal);
+            ExecIn(TestDb.App, "insert into Basic_CalendarDay (CalendarID, Day, IsWorkDay) values (@p0, @p1, 0)", cal, new DateTime(2026, 5, 1));
+            ExecIn(TestDb.App, "insert into Basic_CalendarUserMap (UserID, CalendarID) values (@p0, @p1)", user.Id, cal);
             Calendar calendar = user.GetCalendar();
             Assert.Equal(1740, calendar.Cycles.Single().EndPoint);
             Assert.True(calendar.IsHoliDay(new DateTime(2026, 5, 1)));
